@@ -142,7 +142,7 @@ namespace AppInterFace
             JArray js = new JArray();
             JObject jb = new JObject();
             StringBuilder sb = new StringBuilder();
-            string url = "http://203.0.113.10:8091/api/Values/MedicalApply";
+            string url = System.Configuration.ConfigurationManager.AppSettings["MedicalApplyUrl"];
             try
             {
 

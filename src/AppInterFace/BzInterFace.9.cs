@@ -245,10 +245,6 @@ namespace AppInterFace
                 throw new Exception(ex.StackTrace.ToString());
             }
         }
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         /// <summary>
         /// 对单项属性判断
         /// </summary>

@@ -642,13 +642,5 @@ namespace AppInterFace
                 }
             }
         }
-
-        /// <summary>
-        /// SQL条件值转义
-        /// </summary>
-        private static string SqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

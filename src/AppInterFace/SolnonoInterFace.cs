@@ -1,4 +1,3 @@
-using AppOpenIFS.CommonClass;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -12,6 +11,8 @@ namespace AppInterFace
 {
     public class SolnonoInterFace
     {
+        private static readonly string SolnonoUrl = System.Configuration.ConfigurationManager.AppSettings["SolnonoUrl"];
+
         #region  新版慢病接口
 
         #region 慢病医院新接口回写  BZ_IO_SolnonoWrite
@@ -56,23 +57,23 @@ namespace AppInterFace
                         if (czfs == "add")
                         {
 
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/jbzlSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/jbzlSaveCallBack", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/jbzlSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/jbzlSaveCallBack", obj);
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/JbzlDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/JbzlDelete", obj);
                         }
                         else if (czfs == "borwse")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/SolnonoJdycfSearch", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/SolnonoJdycfSearch", obj);
                         }
                         else if (czfs == "read")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/jbzlRead", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/jbzlRead", obj);
                         }
                         break;
                     #endregion
@@ -81,27 +82,27 @@ namespace AppInterFace
                     case "bsxwn":
                         if (czfs == "add")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwnSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwnSaveCallBack", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwnSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwnSaveCallBack", obj);
                            
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwnDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwnDelete", obj);
                            
                         }
                         else if (czfs == "borwse")
                         {
 
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/SolnonoJdarrSearch", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/SolnonoJdarrSearch", obj);
                             
                         }
                         else if (czfs == "read")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwnRead", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwnRead", obj);
                         }
                         break;
                     #endregion
@@ -111,26 +112,26 @@ namespace AppInterFace
                         if (czfs == "add")
                         {
 
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwvSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwvSaveCallBack", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwvSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwvSaveCallBack", obj);
                            
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwvDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwvDelete", obj);
                             
                         }
                         else if (czfs == "borwse")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/SolnonoJdycfSearch", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/SolnonoJdycfSearch", obj);
                             
                         }
                         else if (czfs == "read")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/bsxwvRead", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/bsxwvRead", obj);
                         }
                         break;
                     #endregion
@@ -139,20 +140,20 @@ namespace AppInterFace
                     case "pgbg":
                         if (czfs == "add")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/pgbgSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/pgbgSaveCallBack", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/pgbgSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/pgbgSaveCallBack", obj);
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/pgbgDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/pgbgDelete", obj);
                             
                         }
                         else if (czfs == "borwse")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/pgbgjg", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/pgbgjg", obj);
                             
                         }
                         else if (czfs == "read")
@@ -166,26 +167,26 @@ namespace AppInterFace
                         if (czfs == "add")
                         {
                             
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/zysfSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/zysfSaveCallBack", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/zysfSaveCallBack", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/zysfSaveCallBack", obj);
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/zysfDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/zysfDelete", obj);
                             
                         }
                         else if (czfs == "borwse")
                         {
 
-                           result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/sfdjGrxxSearch", obj);
+                           result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/sfdjGrxxSearch", obj);
                             
                         }
                         else if (czfs == "read")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Solnono/zysfsjRead", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Solnono/zysfsjRead", obj);
                         }
                         break;
                         #endregion
@@ -255,19 +256,19 @@ namespace AppInterFace
                         if (czfs == "add")
                         {
 
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttSave", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttSave", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttSave", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttSave", obj);
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttDelete", obj);
                         }
                         else if (czfs == "borwse")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/mzhsTtSearch", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/mzhsTtSearch", obj);
                         }
                         break;
                     #endregion
@@ -277,21 +278,21 @@ namespace AppInterFace
                     case "ttcy":
                         if (czfs == "add")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/jbzlSave", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/jbzlSave", obj);
                         }
                         else if (czfs == "edit")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttSave", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttSave", obj);
                            
                         }
                         else if (czfs == "delete")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttDelete", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttDelete", obj);
                             
                         }
                         else if (czfs == "borwse")
                         {
-                            result = SolnonoInterFace.HttpPost("http://192.168.1.42:44347/api/Galberel/ttMemberList", obj);
+                            result = SolnonoInterFace.HttpPost(SolnonoUrl + "/api/Galberel/ttMemberList", obj);
                         }
                         break;
                         #endregion

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
-using Lv.Docking;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace DorvaVik.Api
 {

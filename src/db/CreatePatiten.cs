@@ -1,0 +1,9 @@
+namespace db
+{
+    /// <summary>
+    /// HIS 在线建卡返回的病人信息 (JSON)
+    /// </summary>
+    public class CreatePatiten
+    {
+    }
+}

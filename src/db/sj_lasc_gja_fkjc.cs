@@ -1,0 +1,10 @@
+namespace db
+{
+    public class sj_lasc_gja_fkjc
+    {
+        public string yhid { get; set; }
+        public string djid { get; set; }
+        public string fmw_dc { get; set; }
+        public string fmw_qjd { get; set; }
+    }
+}
