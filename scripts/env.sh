@@ -22,7 +22,7 @@ load_db() {
   mariadb -e "drop database if exists $1; create database $1 character set utf8mb4;
     create user if not exists 'fybj'@'127.0.0.1' identified by 'fybj'; create user if not exists 'fybj'@'localhost' identified by 'fybj';
     grant all on *.* to 'fybj'@'127.0.0.1'; grant all on *.* to 'fybj'@'localhost';"
-  cat "$ROOT/src/db/schema.sql" "$ROOT/stubs/seed.sql" | sed "s/127.0.0.1:8099/127.0.0.1:$STANDIN_PORT/" | mariadb "$1"
+  cat "$ROOT/src/db/schema.sql" "$ROOT/stubs/seed.sql" | sed "s/127.0.0.1:8099/127.0.0.1:$STANDIN_PORT/" | mariadb --default-character-set=utf8mb4 "$1"
 }
 
 # start_standin LOG: the stand-in for the remote systems on 127.0.0.1:$STANDIN_PORT

@@ -1,6 +1,7 @@
 -- Seed for the start and the tests: one unit (yhid Y01, dwid D01), two staff, and the interface settings
 -- (dm_xtgl_iosetting) that point every remote system at the stand-in server stubs/RemoteStandIn on 127.0.0.1:8099.
-INSERT INTO dm_xtgl_dwdm (yhid, dwid, mc, xzjb) VALUES ('Y01', 'D01', '测试妇幼保健院', 5);
+INSERT INTO dm_xtgl_dwdm (yhid, dwid, mc, xzjb, dqid, xzdqid) VALUES ('Y01', 'D01', '测试妇幼保健院', 5, '110101', '110101');
+INSERT INTO dm_xtgl_xzdq (yhid, dqid, arrdqid, dqfhmc) VALUES ('Y01', '110101', '110000,110100,110101', '示例省示例市东城区');
 INSERT INTO dm_xtgl_dw_rydm (yhid, ryid, xm, dwid) VALUES ('Y01', 'R01', '张医生', 'D01'), ('Y01', 'R02', '李检验', 'D01');
 INSERT INTO dm_xtgl_iosetting (yhid, dwid, iotype, ioprop, ioname, ioaddress, zt) VALUES
 ('Y01', 'D01', 'http', 'HISPatien', '就诊病人接口', 'http://127.0.0.1:8099/his/HISPatien', 0),

@@ -131,6 +131,10 @@ namespace AppInterFace
                             nqjo.Add("paramevalue", item["sfz_hm"].ToString());
                             nqarray.Add(nqjo);
 
+                            foreach (JObject obj in nqarray)
+                            {
+                                nqdic.Add(obj["paramename"].ToString(), obj["paramevalue"].ToString());
+                            }
                             JObject ticfasbj = httpSend(iosetting, nqdic);
                             try
                             {

@@ -711,9 +711,9 @@ namespace AppInterFace
                     Czy.ksmc = "产科专员";
                     Czy.yhid = res["yhid"];
                     Czy.dwid = res["dwid"];
-                    Czy.xm = string.IsNullOrEmpty(res["doctorId"]) ? "住院医生" : res["doctorId"];
+                    Czy.xm = string.IsNullOrEmpty(res["doctorName"]) ? "住院医生" : res["doctorName"];
                     Czy.czyid = string.IsNullOrEmpty(res["doctorId"]) ? "IFS" : res["doctorId"];
-                    Czy.ryid = string.IsNullOrEmpty(res["doctorName"]) ? "IFS" : res["doctorName"];
+                    Czy.ryid = string.IsNullOrEmpty(res["doctorId"]) ? "IFS" : res["doctorId"];
                     dbll.bSjycfgwycf.gwycfGwysAddCallBack(Czy, res["ycfid"], res["gwycfid"], res["ysdm"]);
                 }
                 status = StatusCode._200;

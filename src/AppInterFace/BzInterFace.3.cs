@@ -102,7 +102,7 @@ namespace AppInterFace
                                 modelYY.wxts = "";
                                 modelYY.xxtx = true;
 
-                                modelYY.yylr = modelJBZL1.xm + "您好!为了您和宝宝健康，请您于" + modelYY.yyrq.ToString("yyyy年MM月dd日") + "到" + Czy.dwmc + "产科门诊进行产后42天检查。";
+                                modelYY.yylr = modelJBZL1.xm + "您好!为了您和宝宝健康，请您于" + modelYY.yyrq.ToString("yyyy年MM月dd日") + "到" + modelJBZL1.jdyy + "产科门诊进行产后42天检查。";
                                 modelYY.last_modified = DateTime.Now;
 
                                 alInserSql.Add(dbll.bSjfybjyytz.AddSql(modelYY));

@@ -381,7 +381,7 @@ namespace AppInterFace
                         {
                             tmpGwjb = "orange";
                         }
-                        else
+                        else if (tmpGwjb == string.Empty)
                         {
                             tmpGwjb = "yellow";
                         }
@@ -400,21 +400,21 @@ namespace AppInterFace
                     // 高危存在
                     modelGwycf = datGwycf[0];
                     List.Add(bRzsjycfgwycf.WrieteRzSql(modelGwycf, Czy, "edit", "产科出院登记"));
-                    if (tmpGwjb == "purple" && modelGwycf.gwjb != "purple")
+                    if (tmpGwjb == "purple" && modelGwycf.topcolor != "purple")
                     {
-                        modelGwycf.gwjb = "purple";
+                        modelGwycf.topcolor = "purple";
                     }
-                    else if (tmpGwjb == "red" && modelGwycf.gwjb != "purple" && modelGwycf.gwjb != "red")
+                    else if (tmpGwjb == "red" && modelGwycf.topcolor != "purple" && modelGwycf.topcolor != "red")
                     {
-                        modelGwycf.gwjb = "red";
+                        modelGwycf.topcolor = "red";
                     }
-                    else if (tmpGwjb == "orange" && modelGwycf.gwjb != "purple" && modelGwycf.gwjb != "red" && modelGwycf.gwjb != "orange")
+                    else if (tmpGwjb == "orange" && modelGwycf.topcolor != "purple" && modelGwycf.topcolor != "red" && modelGwycf.topcolor != "orange")
                     {
-                        modelGwycf.gwjb = "orange";
+                        modelGwycf.topcolor = "orange";
                     }
-                    else
+                    else if (tmpGwjb == "yellow" && string.IsNullOrEmpty(modelGwycf.topcolor))
                     {
-                        modelGwycf.gwjb = "yellow";
+                        modelGwycf.topcolor = "yellow";
                     }
                 }
                 else
@@ -729,8 +729,8 @@ namespace AppInterFace
             JObject outFms = JObject.Parse(Obj["leaveHosInfo"].ToString());
             modelRyddj.cy_rq = outFms["leaveHospitalTime"] == null ? DateTime.Now : Convert.ToDateTime(outFms["leaveHospitalTime"].ToString());
             modelRyddj.zlxg = "治疗效果良好";
-            modelRyddj.cy_zd = outFms["noticeInfo"] == null ? "无" : outFms["noticeInfo"].ToString();
-            modelRyddj.cy_yz = outFms["dischargeDiagnosis"] == null ? "无" : outFms["dischargeDiagnosis"].ToString();
+            modelRyddj.cy_zd = outFms["dischargeDiagnosis"] == null ? "无" : outFms["dischargeDiagnosis"].ToString();
+            modelRyddj.cy_yz = outFms["noticeInfo"] == null ? "无" : outFms["noticeInfo"].ToString();
             modelRyddj.cy_djksmc = "产科住院";
             modelRyddj.cy_djksid = "产科住院";
             modelRyddj.cy_djys = "产科医生";

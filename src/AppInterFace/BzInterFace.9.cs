@@ -54,8 +54,8 @@ namespace AppInterFace
                         dataRow = dtParmars.NewRow();
                         dataRow["gaid"] = dr["gaid"].ToString();
                         dataRow["code"] = "age";
-                        dataRow["value"] = totalMonters > 72 ? birthAge.year : birthAge.month > 0 ? birthAge.month : birthAge.day;
-                        dataRow["unit"] = totalMonters > 72 ? "year" : birthAge.month > 0 ? "month" : "day";
+                        dataRow["value"] = totalMonters > 72 ? birthAge.year : totalMonters > 0 ? totalMonters : birthAge.day;
+                        dataRow["unit"] = totalMonters > 72 ? "year" : totalMonters > 0 ? "month" : "day";
                         tempparams.Add(dataRow);
                         //孕产妇基础属性
                         if (tsrq == "孕妇" || tsrq == "产妇")

@@ -166,7 +166,7 @@ namespace AppInterFace
                                 if (syModel.pku != DefaultValue.DefaultValueForDecimal && syModel.ch != DefaultValue.DefaultValueForDecimal)
                                 {
                                     string jcjl = string.Empty;
-                                    if (Convert.ToDouble(syModel.pku) >= 1.8 && Convert.ToDouble(syModel.ch) >= 8)
+                                    if (Convert.ToDouble(syModel.pku) >= 1.8 || Convert.ToDouble(syModel.ch) >= 8)
                                     {
                                         jcjl = "召回复查";
                                     }

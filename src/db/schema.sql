@@ -466,6 +466,38 @@ CREATE TABLE IF NOT EXISTS sj_his_writeback (
     PRIMARY KEY (yhid, sjid)
 ) DEFAULT CHARSET=utf8mb4;
 
+-- Requests of the hospital's embedded page, written by the hospital system and read by IfsInfoLoad:
+-- dataType 产科门诊病历调阅 / 产科住院高危添加, saveParame {"yhid","dwid","ycfid"}, postParame the JSON handed back.
+CREATE TABLE IF NOT EXISTS sj_his_ifsinfo (
+    sjid varchar(100) NOT NULL,
+    dataType varchar(255) NULL,
+    saveParame text NULL,
+    postParame text NULL,
+    PRIMARY KEY (sjid)
+) DEFAULT CHARSET=utf8mb4;
+
+-- High-risk factors written by the hospital (IfsGwysWrite inserts all 16 columns in this order, without a
+-- column list); the obstetric discharge (PatienLHInfoWriteModel) reads patientId, dwid, zt, ysdm, writeTime.
+CREATE TABLE IF NOT EXISTS sj_his_writegwys (
+    sjid varchar(100) NOT NULL,
+    patientId varchar(255) NULL,
+    patientName varchar(255) NULL,
+    idCard varchar(255) NULL,
+    keyValue varchar(255) NULL,
+    beHosNumber varchar(255) NULL,
+    ycfid varchar(255) NULL,
+    gwycfid varchar(255) NULL,
+    ysdm varchar(255) NULL,
+    yhid varchar(255) NULL,
+    dwid varchar(255) NULL,
+    doctorId varchar(255) NULL,
+    doctorName varchar(255) NULL,
+    writeTime datetime NULL,
+    zt int NULL,
+    last_modified datetime NULL,
+    PRIMARY KEY (sjid)
+) DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS sj_lasc_gja_bbjl (
     yhid varchar(100) NOT NULL,
     djid varchar(100) NOT NULL,
@@ -1038,6 +1070,8 @@ CREATE TABLE IF NOT EXISTS sj_ycf_jbzl (
     csrq datetime NULL,
     gj varchar(255) NULL,
     grid varchar(255) NULL,
+    gsdwid varchar(255) NULL,
+    gsdwmc varchar(255) NULL,
     gwycf tinyint(1) NULL,
     hkdz_arrdqid varchar(255) NULL,
     hkdz_dqfhmc varchar(255) NULL,
@@ -1795,6 +1829,8 @@ CREATE TABLE IF NOT EXISTS rz_sj_ycf_jbzl (
     csrq datetime NULL,
     gj varchar(255) NULL,
     grid varchar(255) NULL,
+    gsdwid varchar(255) NULL,
+    gsdwmc varchar(255) NULL,
     gwycf tinyint(1) NULL,
     hkdz_arrdqid varchar(255) NULL,
     hkdz_dqfhmc varchar(255) NULL,
@@ -1841,3 +1877,88 @@ CREATE TABLE IF NOT EXISTS rz_sj_ycf_jbzl (
     czlx varchar(50) NULL,
     czsm varchar(255) NULL
 ) DEFAULT CHARSET=utf8mb4;
+
+-- Business rules: the lookup tables dbll's rules read, and the views and procedures the callers query.
+-- Lab indicator mapping (bDmxtgljczbys.GetLisBzMode): a unit's instrument + indicator code + name -> standard item dm_xtgl_hyjcxm.ywsx
+CREATE TABLE IF NOT EXISTS dm_xtgl_jczbys (
+    yhid varchar(100) NOT NULL,
+    dwid varchar(100) NOT NULL,
+    jclx varchar(50) NULL,
+    yqmc varchar(255) NULL,
+    zbdm varchar(255) NULL,
+    zbmc varchar(255) NULL,
+    ywsx varchar(255) NULL
+) DEFAULT CHARSET=utf8mb4;
+
+-- A unit's local settings (bDmxtglxtszlocal.getDqz): setting code dm, current value dqz
+CREATE TABLE IF NOT EXISTS dm_xtgl_xtsz_local (
+    yhid varchar(100) NOT NULL,
+    dwid varchar(100) NOT NULL,
+    dm varchar(100) NOT NULL,
+    dqz varchar(255) NULL,
+    PRIMARY KEY (yhid, dwid, dm)
+) DEFAULT CHARSET=utf8mb4;
+
+-- Obstetric outpatient archives (PatienCrmExsit, IfsInfoLoad): the archive, its HIS patient id (card) and its open high-risk case
+CREATE OR REPLACE VIEW vw_ckmz_hs AS
+SELECT jbzl.yhid, jbzl.jdyyid, jbzl.jdyy, kxx.patientid, jbzl.xm, jbzl.sfz_hm, jbzl.jdrq, jbzl.ycfid, jbzl.ycfbh, gw.gwycfid, gw.topcolor
+FROM sj_ycf_jbzl jbzl
+LEFT JOIN sj_fybj_kxx kxx ON kxx.yhid = jbzl.yhid AND kxx.kxxid = jbzl.kxxid
+LEFT JOIN sj_ycf_gwycf gw ON gw.yhid = jbzl.yhid AND gw.ycfid = jbzl.ycfid AND gw.gwja = 0 AND gw.zt = 0
+WHERE jbzl.zt = 0;
+
+-- Perinatal information of a pregnant woman (BZ_IO_YYFX_YCFINFO, looked up by No / IdNumber / KeyValue, returned whole)
+CREATE OR REPLACE VIEW vw_ycf_yyfxinfo AS
+SELECT jbzl.ycfbh AS No, jbzl.sfz_hm AS IdNumber, jbzl.ycfid AS KeyValue, jbzl.jdrq AS CreatTime,
+    jbzl.xm AS Name, jbzl.csrq AS BirthDate, jbzl.lxdh AS Phone, jbzl.mcyj AS LastMenstrualDate, jbzl.ycq AS DueDate,
+    jbzl.yc AS Gravidity, jbzl.cc AS Parity, jbzl.jdyy AS Hospital, gw.topcolor AS HighRiskColor
+FROM sj_ycf_jbzl jbzl
+LEFT JOIN sj_ycf_gwycf gw ON gw.yhid = jbzl.yhid AND gw.ycfid = jbzl.ycfid AND gw.gwja = 0 AND gw.zt = 0
+WHERE jbzl.zt = 0;
+
+-- Items of a kind of application form (BZ_IO_FYBJSQD, by sqdid = the form's code sqddm): the orders its forms' items are
+CREATE OR REPLACE VIEW vw_xtgl_fybj_sqdmx AS
+SELECT DISTINCT sqd.dwid, sqd.yhid, sqd.sqddm AS sqdid, yz.yzmc, sqd.ksmc AS zxksmc
+FROM sj_fybj_sqd sqd
+INNER JOIN sj_fybj_sqdmx mx ON mx.yhid = sqd.yhid AND mx.sqdh = sqd.sqdh
+INNER JOIN sj_fybj_yzjl yz ON yz.yhid = mx.yhid AND yz.yzid = mx.yzid;
+
+DELIMITER //
+
+-- The HIS write-back backid (sj_his_writeback.sjid) is finished: its results are taken (PatienLHInfoWrite)
+CREATE OR REPLACE PROCEDURE proc_his_writeBack_finish(IN p_yhid varchar(100), IN p_backid varchar(100), IN p_dwid varchar(255))
+BEGIN
+    UPDATE sj_his_writeback SET GetState = 1, GetTime = now(), last_modified = now()
+    WHERE yhid = p_yhid AND sjid = p_backid AND dwid = p_dwid;
+END//
+
+-- The SMS about row key of table dyb is sent (GmsSend); appointment notices (sj_fybj_yytz) carry the sent flag
+CREATE OR REPLACE PROCEDURE proc_messageSend_writeBack(IN p_key varchar(100), IN p_dyb varchar(100))
+BEGIN
+    IF p_dyb = 'sj_fybj_yytz' THEN
+        UPDATE sj_fybj_yytz SET send = 1, last_modified = now() WHERE yyid = p_key;
+    END IF;
+END//
+
+-- The person of archive daid for a LIS barcode (BZ_IO_BARCODECREATE): the obstetric archive's woman
+CREATE OR REPLACE PROCEDURE proc_fybj_free_personInfo(IN p_mkid varchar(100), IN p_ksid varchar(100), IN p_daid varchar(100), IN p_xb varchar(20), IN p_otherKey varchar(255))
+BEGIN
+    SELECT xm, IF(p_xb = '', '女', p_xb) AS xb, nl, '岁' AS nldw, jtzz_dqfhmc, hyzk AS hyzt, p_ksid AS ksid, jdysid AS ysid
+    FROM sj_ycf_jbzl WHERE ycfid = p_daid AND zt = 0;
+END//
+
+-- The unit's cases for archive tags (SetTags): 'gaxx' the open obstetric archives (pregnant or, after delivery, postpartum);
+-- 'params' their extra attributes as strings, the high-risk factors as diagnoses (code zd)
+CREATE OR REPLACE PROCEDURE proc_fyjk_szzcdata(IN p_mode varchar(20), IN p_yhid varchar(100), IN p_dwid varchar(255))
+BEGIN
+    IF p_mode = 'gaxx' THEN
+        SELECT ycfid AS gaid, grid, yhid, '女' AS xb, csrq, IF(ckdj = 1, '产妇', '孕妇') AS tsrq, mcyj, ckdj_fmrq AS fmrq, lxdh, 'sj_ycf_jbzl' AS gadyb
+        FROM sj_ycf_jbzl WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND ja = 0 AND csrq IS NOT NULL;
+    ELSEIF p_mode = 'params' THEN
+        SELECT gw.ycfid AS gaid, 'zd' AS code, ys.gwys AS value, '' AS unit
+        FROM sj_ycf_gwycf gw INNER JOIN sj_ycf_gwycf_gwys ys ON ys.yhid = gw.yhid AND ys.gwycfid = gw.gwycfid
+        WHERE gw.yhid = p_yhid AND gw.dwid = p_dwid AND gw.zt = 0 AND ys.zt = 0;
+    END IF;
+END//
+
+DELIMITER ;

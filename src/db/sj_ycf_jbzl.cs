@@ -14,6 +14,8 @@ namespace db
         public DateTime csrq { get; set; } = DefaultValue.DefaultValueForNullDate;
         public string gj { get; set; }
         public string grid { get; set; }
+        public string gsdwid { get; set; }
+        public string gsdwmc { get; set; }
         public bool gwycf { get; set; }
         public string hkdz_arrdqid { get; set; }
         public string hkdz_dqfhmc { get; set; }
