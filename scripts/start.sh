@@ -9,14 +9,14 @@ WEB=1
 source "$(dirname "$0")/env.sh"
 WEB_PORT=${WEB_PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9099}
-RUN=/tmp/fybj-web
+RUN=/tmp/fybj-start
 mkdir -p "$RUN"
 bash "$ROOT/scripts/stop.sh" >/dev/null 2>&1 || true
 
 load_db fybj
 start_standin /tmp/standin.log
-dotnet build -v q "$ROOT/src/AppInterFace/AppInterFace.csproj" -o "$ROOT/src/Web/bin" >/dev/null
-dotnet build -v q "$ROOT/stubs/SqlServerStandIn/SqlServerStandIn.csproj" -o "$ROOT/src/Web/bin" >/dev/null
+dotnet build -v q "$ROOT/src/AppInterFace/AppInterFace.csproj" -o "$ROOT/src/Web/bin" >"$RUN/build.log" || { cat "$RUN/build.log"; exit 1; }
+dotnet build -v q "$ROOT/stubs/SqlServerStandIn/SqlServerStandIn.csproj" -o "$ROOT/src/Web/bin" >"$RUN/build.log" || { cat "$RUN/build.log"; exit 1; }
 
 nohup fastcgi-mono-server4 /applications=/:"$ROOT/src/Web" /socket=tcp:127.0.0.1:$FCGI_PORT \
   /logfile="$RUN/fastcgi.log" /loglevels=Standard >"$RUN/fastcgi.out" 2>&1 &

@@ -31,6 +31,41 @@ namespace AppInterFace.Tests
             Assert.True(done());
         }
 
+        private static void Visit(string id, string daid)
+        {
+            bSjfybjjzjl.Add(new sj_fybj_jzjl { yhid = "Y01", jzid = "JZ" + id, daid = daid, ghid = "RG" + id, patientid = "P" + id, jzyyid = "D01", jzksid = "K1", jzksmc = "产科门诊", jzrq = DateTime.Now, dwid = "D01", zt = 0 });
+        }
+
+        private static void Notice(string sjid)
+        {
+            bSjhiswriteback.Add(new sj_his_writeback { yhid = "Y01", sjid = sjid, dwid = "D01", zt = 0 });
+        }
+
+        private static object Lis(string id, string reg, string key, string items, params string[] mx)
+        {
+            // mx: name, code, result, evaluate, ...
+            return new
+            {
+                PatientID = "P" + id, RegisterId = reg, KeyValue = key, AppNo = "SQ" + key, InspectionItems = items, Executor = "李检验", Reviewer = "张医生", InstrumentName = "XN-1000",
+                LisMx = Enumerable.Range(0, mx.Length / 4).Select(i => new { No = (i + 1).ToString(), IndicatorName = mx[i * 4], IndicatorCode = mx[i * 4 + 1], Result = mx[i * 4 + 2], Evaluate = mx[i * 4 + 3], Standard = "" })
+            };
+        }
+
+        private static object Pacs(string id, string key, params object[] imgs)
+        {
+            return new { PatientID = "P" + id, RegisterId = "RG" + id, KeyValue = key, AppNo = "SQ" + key, InspectionItems = "产科B超", Inspector = "李检验", Reviewer = "张医生", ImagingFindings = "宫内单活胎", ImagingConclusion = "宫内妊娠", Imgs = imgs };
+        }
+
+        private static object Pre(string id, string key)
+        {
+            return new { PatientID = "P" + id, RegisterId = "RG" + id, KeyValue = key, PreNo = "CF" + key, PreDoctor = "张医生", PreMx = new[] { new { MedicineName = "叶酸片", No = "1" }, new { MedicineName = "维生素C", No = "2" } } };
+        }
+
+        private static string AutoWrite(string method, string dataType, object data, params string[] more)
+        {
+            return TestWeb.Call(method, null, TestWeb.Form(new[] { "yhid", "Y01", "dwid", "D01", "DataType", dataType, "resultData", JsonConvert.SerializeObject(new { statusCode = "200", data }) }.Concat(more).ToArray()));
+        }
+
         [Fact]
         public void WriteBack_StoresEachNoticeOnce_AndAsksForResults()
         {
@@ -155,6 +190,124 @@ namespace AppInterFace.Tests
             Assert.Equal("未找到配置的接口信息", Assert.Throws<Exception>(() =>
                 BzInterFace.BZ_IO_BARCODECREATE(czy, "m", "k", "d", "女", "", "SQ0001", "血常规", "XCG", "2024-03-01", new JArray())).Message);
             Assert.DoesNotContain(System.IO.File.ReadAllLines(TestWeb.StandInLog).Skip(from), l => l.Contains("D-none"));
+        }
+
+        [Fact]
+        public void LisAutoWrite_WritesLabImagingAndPrescriptionResultsToTheVisit()
+        {
+            string id = NewId(), reg = "RG" + id;
+            Visit(id, "DA" + id);
+            foreach (string sjid in new[] { "LIS" + reg + "L1" + id, "LIS" + reg + "L2" + id, "PACS" + reg + "X" + id, "PRE" + reg + "C" + id, "LISRGX" + id + "L9" })
+            {
+                Notice(sjid);
+            }
+            int from = TestWeb.LogLines();
+
+            AutoWrite("BZ_IO_LisAutoWrite", "LIS", new[]
+            {
+                Lis(id, reg, "L1" + id, "血常规", "白细胞", "WBC", "11.2", "↑", "血红蛋白", "HGB", "125", ""),
+                Lis(id, reg, "L2" + id, "尿常规", "尿蛋白", "PRO", "阴性", "", "尿糖", "GLU", "阴性", ""),
+                Lis(id, "RGX" + id, "L9", "血常规", "白细胞", "WBC", "5", "")
+            });
+            AutoWrite("BZ_IO_LisAutoWrite", "PACS", new[] { Pacs(id, "X" + id, new { FileType = "base64", File = Convert.ToBase64String(new byte[] { 137, 80, 78, 71 }) },
+                new { FileType = "二进制", File = "PNG-bytes" }, new { FileType = "http", File = StandIn + "/files/X" + id + ".png" }) });
+            AutoWrite("BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) });
+
+            WaitFor(() => bSjhiswriteback.GetModelFilter("Y01", " and sjid like '%" + id + "%' and (GetState=1 or zt=1)").Count == 5);
+            Assert.Equal(1, bSjhiswriteback.GetModel("Y01", "LISRGX" + id + "L9").zt);
+            string visit = " and jzid='JZ" + id + "'";
+            Dictionary<string, sj_fybj_yzjl> orders = bSjfybjyzjl.GetModelFilter("Y01", visit).ToDictionary(o => o.yzmc);
+            Assert.Equal(new[] { "化验", "化验", "影像", "处方" }, new[] { "血常规", "尿常规", "产科B超", "处方单CFC" + id }.Select(m => orders[m].yzfl));
+            Assert.Equal("SQL1" + id, orders["血常规"].yzdh);
+            Dictionary<string, sj_fybj_yzjl_hyjc> sheets = bSjfybjyzjlhyjc.GetModelFilter("Y01", visit).ToDictionary(h => h.yzid);
+            Assert.Equal("异常", sheets[orders["血常规"].yzid].hyjg);
+            Assert.Equal("未见异常", sheets[orders["尿常规"].yzid].hyjg);
+            Assert.Equal("R02", sheets[orders["血常规"].yzid].zxysid);
+            List<sj_fybj_yzjl_hyjc_mx> items = bSjfybjyzjlhyjcmx.GetModelFilter("Y01", " and yzid='" + orders["血常规"].yzid + "' order by xh");
+            Assert.Equal(new[] { "白细胞:11.2:↑", "血红蛋白:125:" }, items.Select(m => m.xmmc + ":" + m.jg + ":" + m.pj));
+
+            sj_fybj_yzjl_yxjc imaging = bSjfybjyzjlyxjc.GetModelFilter("Y01", visit).Single();
+            Assert.Equal("X" + id, imaging.yzid);
+            Assert.Equal("宫内妊娠", imaging.yxjl);
+            Assert.Equal("R02", imaging.zxysid);
+            List<sj_fybj_yzjl_yxjc_yx> images = bSjfybjyzjlyxjcyx.GetModelFilter("Y01", visit);
+            Assert.Equal(3, images.Count);
+            Assert.All(images, i => Assert.True(i.img.StartsWith("Photo/PACS/") && System.IO.File.Exists(System.IO.Path.Combine(TestWeb.Root, i.img)), i.img));
+            Assert.Single(TestWeb.Received("/files/X" + id + ".png", from));
+
+            sj_fybj_yzjl_cfd prescription = bSjfybjyzjlcfd.GetModelFilter("Y01", visit).Single();
+            Assert.Equal("CFC" + id, prescription.cfdh);
+            Assert.Equal("产科门诊", prescription.cfksmc);
+            Assert.Equal(2, bSjfybjyzjlcfdmx.GetModelFilter("Y01", " and cfid='" + prescription.cfid + "'").Count);
+            WaitFor(() => TestWeb.Received("/his/HISOther", from).Any(r => ((string)r["form"]["jzjlList"]).Contains("JZ" + id)));
+        }
+
+        [Fact]
+        public void SolnonoLisAutoWrite_WritesResultsOfABusinessRecord_AndSyncsTheLabItemsIntoIt()
+        {
+            string id = NewId(), reg = "RG" + id;
+            Visit(id, "DA" + id);
+            bSjfybjyzjl.Add(new sj_fybj_yzjl { yhid = "Y01", yzid = "YZ" + id, jzid = "JZ" + id, yzmc = "孕前检查", dwid = "D01", zt = 0 });
+            bSjhjyybsxwv.Add(new sj_solnono_bsxwv { yhid = "Y01", sjid = "BS" + id, daid = "DA" + id, zt = 0 });
+            Notice("LIS" + reg + "L1" + id);
+            string[] record = { "dyb", "sj_solnono_bsxwv", "dybid", "BS" + id };
+
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "LIS", new[] { Lis(id, reg, "L1" + id, "孕前免疫", "血红蛋白", "HGB", "118", "", "白细胞", "WBC", "6.5", "", "乙肝表面抗原", "HBsAg", "阳性", "") }, record);
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PACS", new[] { Pacs(id, "X" + id, new { FileType = "http", File = StandIn + "/files/S" + id + ".png" }) }, record);
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) }, record);
+
+            WaitFor(() => JDBGeneral.DbHelper.GetSingle("select sjid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_solnono_bsxwv where sjid='BS" + id + "' and xhdb=118 and bxb=6.5 and ygbmky_jg='阳性'") != null);
+            Assert.True(bSjhiswriteback.GetModel("Y01", "LIS" + reg + "L1" + id).GetState);
+            Assert.Equal("YZ" + id, bSjfybjyzjlhyjc.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Single().yzid);
+            WaitFor(() => bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 1
+                && bSjfybjyzjlcfdmx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 2);
+            Assert.Equal("宫内妊娠", bSjfybjyzjlyxjc.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Single().yxjl);
+        }
+
+        [Fact]
+        public void FreeDataWriteBack_MakesTheFormsVisit_AndWritesItsLabResults()
+        {
+            string id = NewId();
+            foreach (string key in new[] { "F1" + id, "F2" + id })
+            {
+                bSjfybjsqdmx.Add(new sj_fybj_sqdmx { yhid = "Y01", sqdh = "SQF" + id, yzid = key });
+            }
+            var sqd = new sj_fybj_sqd { yhid = "Y01", sqdh = "SQF" + id, daid = "DA" + id, dwid = "D01", ksmc = "婚前保健", sqdmc = "婚检", sqrq = DateTime.Now, zt = 0 };
+            int from = TestWeb.LogLines();
+
+            string answer = TestWeb.Call("BZ_IO_FREEDATAWRITEBACK", null, TestWeb.Form("ObjSqd", JsonConvert.SerializeObject(sqd), "PatientId", "P" + id, "RegisterId", "RG" + id,
+                "LisData", JsonConvert.SerializeObject(new[] { Lis(id, "RG" + id, "F1" + id, "血常规", "白细胞", "WBC", "2.1", "↓"), Lis(id, "RG" + id, "F2" + id, "血型", "ABO血型", "ABO", "A", "") })));
+
+            Assert.Equal("回写接口触发完成", answer);
+            WaitFor(() => bSjfybjsqdmx.GetModelFilter("Y01", " and sqdh='SQF" + id + "' and finish=1").Count == 2);
+            sj_fybj_jzjl visit = bSjfybjjzjl.GetModelFilter("Y01", " and daid='DA" + id + "'").Single();
+            Assert.Equal("RG" + id, visit.ghid);
+            Assert.Equal("P" + id, visit.patientid);
+            Assert.NotNull(bSjfybjsqd.GetModel("Y01", "SQF" + id));
+            Assert.Equal(new[] { "F1" + id, "F2" + id }, bSjfybjyzjl.GetModelFilter("Y01", " and jzid='" + visit.jzid + "' order by yzid").Select(o => o.yzid));
+            Assert.Equal("异常", bSjfybjyzjlhyjc.GetModelFilter("Y01", " and yzid='F1" + id + "'").Single().hyjg);
+            Assert.Equal("A", bSjfybjyzjlhyjcmx.GetModelFilter("Y01", " and yzid='F2" + id + "'").Single().jg);
+            WaitFor(() => TestWeb.Received("/his/Other", from).Any(r => ((string)r["form"]["jzjlList"]).Contains(visit.jzid)));
+        }
+
+        [Fact]
+        public void BarcodeCreate_PostsTheFormWithTheArchivesPerson_BothOverloads()
+        {
+            string id = NewId();
+            bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "DA" + id, xm = "赵" + id, nl = 28, jtzz_dqfhmc = "示例市东城区", hyzk = "已婚", jdysid = "R01", dwid = "D01", zt = 0 });
+            int from = TestWeb.LogLines();
+
+            BzInterFace.BZ_IO_BARCODECREATE(TestWeb.Czy(), "ycf", "K1", "DA" + id, "", "", "SQB1" + id, "血常规", "XCG", "2024-03-01");
+            BzInterFace.BZ_IO_BARCODECREATE(TestWeb.Czy(), "ycf", "K1", "DA" + id, "", "", "SQB2" + id, "孕检", "YJ", "2024-03-01",
+                JArray.Parse("[{yzid:'Y1',yzmc:'血常规'},{yzid:'Y2',yzmc:'尿常规'}]"));
+
+            List<JObject> sent = TestWeb.Received("/his/LISBARCODE", from).Where(r => ((string)r["form"]["sqdh"]).EndsWith(id)).ToList();
+            Assert.Equal(new[] { "SQB1" + id, "SQB2" + id }, sent.Select(r => (string)r["form"]["sqdh"]));
+            Assert.All(sent, r => Assert.Equal("赵" + id + ":女:28:岁:已婚:K1:R01", string.Join(":", new[] { "xm", "xb", "nl", "nldw", "hyzt", "ksid", "ysid" }.Select(k => (string)r["form"][k]))));
+            Assert.Equal("", (string)sent[0]["form"]["items"]);
+            Assert.Equal(2, JArray.Parse((string)sent[1]["form"]["items"]).Count);
+            Assert.Equal("未找到对应档案信息", Assert.Throws<Exception>(() =>
+                BzInterFace.BZ_IO_BARCODECREATE(TestWeb.Czy(), "ycf", "K1", "none" + id, "", "", "SQB3" + id, "血常规", "XCG", "2024-03-01")).Message);
         }
     }
 }

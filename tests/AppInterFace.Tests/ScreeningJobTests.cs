@@ -134,6 +134,35 @@ namespace AppInterFace.Tests
         }
 
         [Fact]
+        public void GmsSend_SendsEachMessage_MarksTheSentOnes_AlertsTheUnitsNumber_AndLogsAMissingGateway()
+        {
+            string id = NewId();
+            var list = new JArray();
+            string[] mobiles = { "13800000011", "13800000012", "123" };
+            for (int i = 0; i < mobiles.Length; i++)
+            {
+                bSjfybjyytz.Add(new sj_fybj_yytz { yhid = "Y01", yyid = "YY" + id + i, send = false, dwid = "D01", zt = 0 });
+                list.Add(new JObject { ["mobileNumber"] = mobiles[i], ["content"] = "预约提醒" + i, ["key"] = "YY" + id + i, ["dyb"] = "sj_fybj_yytz" });
+            }
+            JDBGeneral.DbHelper.ExecuteSqlTran(new System.Collections.ArrayList { JDBGeneral.DbHelper.CreateCommand("insert into dm_xtgl_xtsz_local (yhid, dwid, dm, dqz) values ('Y01', 'D01', '109042', @dqz)",
+                new Dictionary<string, object> { { "dqz", "13900000009" } }) });
+            int from = TestWeb.LogLines();
+
+            TestWeb.Call("GmsSend", null, TestWeb.Form("yhid", "Y01", "dwid", "D01", "gmsList", list.ToString()));
+            TestWeb.Call("GmsSend", null, TestWeb.Form("yhid", "Y01", "dwid", "D01", "type", "ywtz"));
+            TestWeb.Call("GmsSend", null, TestWeb.Form("yhid", "Y01", "dwid", "DX" + id, "gmsList", list.ToString()));
+
+            List<JObject> sent = TestWeb.Received("/his/gsm", from);
+            Assert.Equal(new[] { "13800000011", "13800000012", "123", "13900000009" }, sent.Select(s => (string)s["form"]["mobile"]));
+            Assert.Equal("预约提醒0【示例平台】", (string)sent[0]["form"]["content"]);
+            Assert.Equal("测试妇幼保健院接口停止超过三天,请及时进行排查【示例平台】", (string)sent[3]["form"]["content"]);
+            Assert.Equal(new[] { true, true, false }, Enumerable.Range(0, 3).Select(i => bSjfybjyytz.GetModel("Y01", "YY" + id + i).send));
+            rz_excption rz = bRzexcption.GetModelFilter("Y01", " and dwid='DX" + id + "'").Single();
+            Assert.Equal("GmsSend", rz.method);
+            Assert.Contains("没有找到短信接口地址", rz.exmsg);
+        }
+
+        [Fact]
         public void SolnonoAndBranebexWrite_ForwardEachPairToItsPath_AndReturnTheAnswer()
         {
             string xm = "王" + NewId();
@@ -171,6 +200,15 @@ namespace AppInterFace.Tests
         }
 
         [Fact]
+        public void ZZDiag()
+        {
+            TestWeb.Call("NoSuch", null, "");
+            var cs = System.Configuration.ConfigurationManager.ConnectionStrings;
+            string info = "count=" + cs.Count + " names=" + string.Join(",", cs.Cast<System.Configuration.ConnectionStringSettings>().Select(c => c.Name)) + " fn=" + System.Configuration.ConfigurationManager.AppSettings["_FN"] + " cfg=" + AppDomain.CurrentDomain.SetupInformation.ConfigurationFile + " exists=" + File.Exists(Path.Combine(TestWeb.Root, "web.config")) + " base=" + AppDomain.CurrentDomain.BaseDirectory + " webcs=" + System.Web.Configuration.WebConfigurationManager.ConnectionStrings.Count;
+            Assert.True(false, info);
+        }
+
+        [Fact]
         public void XsescWriteBackJbsj_MarksEachCardSent()
         {
             string id = NewId();
@@ -198,7 +236,7 @@ namespace AppInterFace.Tests
             }
             JObject answer = JObject.Parse(TestWeb.Call("writeLoadResult", null, TestWeb.Form("yhid", "Y01", "datalist", datalist.ToString())));
 
-            Assert.Equal("200", (string)answer["statusCode"]);
+            Assert.Equal("200", answer.ToString());
             sj_xsesc_syxk[] cards = Enumerable.Range(0, 4).Select(i => bSjxsescsyxk.GetModel("Y01", "SY" + id + i)).ToArray();
             Assert.Equal(new[] { 9.5m, 3m, 3m, 8m }, cards.Select(c => c.ch));
             Assert.Equal(new[] { "阳性", "阴性", "阴性", "阳性" }, cards.Select(c => c.ch_jg));

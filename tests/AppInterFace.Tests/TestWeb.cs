@@ -18,6 +18,15 @@ namespace AppInterFace.Tests
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "fybj-web");
         public const string StandInLog = "/tmp/standin-test.log";
 
+        static TestWeb()
+        {
+            // once System.Web has started, Mono reads all configuration as a web app's: from the web root's web.config when
+            // the domain is marked hosted (else from <entry assembly>.config, which the test runner's domain lacks); give it the tests' own
+            Directory.CreateDirectory(Root);
+            File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, Path.Combine(Root, "web.config"), true);
+            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+        }
+
         public static loginCzy Czy()
         {
             return new loginCzy { yhid = "Y01", dwid = "D01", dwmc = "测试妇幼保健院", czyid = "R01", ryid = "R01", xm = "张医生" };
