@@ -155,6 +155,7 @@ namespace AppInterFace
                         {
                             //添加档案新属性
                             sj_gaxx_props galxxprops = bSjgaxxprops.GetModel(dr["yhid"].ToString(), dr["grid"].ToString());
+                            bool addProps = galxxprops == null;
                             if (galxxprops == null)
                             {
                                 galxxprops = new sj_gaxx_props();
@@ -165,7 +166,7 @@ namespace AppInterFace
                                 galxxprops.zt = 0;
                                 galxxprops.last_modified = DateTime.Now;
                             }
-                            if (!gaprops.Any(x => x.Key == dr["grid"].ToString()))
+                            if (addProps && !gaprops.Any(x => x.Key == dr["grid"].ToString()))
                             {
                                 sqlList.Add(bSjgaxxprops.AddSql(galxxprops));
                                 gaprops.Add(dr["grid"].ToString(), galxxprops);

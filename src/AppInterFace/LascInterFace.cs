@@ -612,16 +612,17 @@ namespace AppInterFace
         /// <returns></returns>
         private static string downloadPicture(sj_lasc_writeback writeback, string strurl)
         {
-            var path = AppDomain.CurrentDomain.BaseDirectory + @"REPORTS\" + writeback.ReportType + @"\" + writeback.Id + "_" + writeback.AdiconBarcode + ".pdf";
+            var reports = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "REPORTS"); // BaseDirectory need not end with a separator (Mono)
+            var path = reports + @"\" + writeback.ReportType + @"\" + writeback.Id + "_" + writeback.AdiconBarcode + ".pdf";
             //根目录判定
-            if (!System.IO.Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + @"REPORTS"))
+            if (!System.IO.Directory.Exists(reports))
             {
-                System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + @"REPORTS");
+                System.IO.Directory.CreateDirectory(reports);
             }
             //报告类型目录判定
-            if (!System.IO.Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + @"REPORTS\" + writeback.ReportType))
+            if (!System.IO.Directory.Exists(reports + @"\" + writeback.ReportType))
             {
-                System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + @"REPORTS\" + writeback.ReportType);
+                System.IO.Directory.CreateDirectory(reports + @"\" + writeback.ReportType);
             }
             //路径文件判定
             if (System.IO.File.Exists(path))

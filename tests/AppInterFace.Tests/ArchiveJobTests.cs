@@ -258,6 +258,27 @@ namespace AppInterFace.Tests
         }
 
         [Fact]
+        public void SetTags_TagsTheUnitsArchivesByTheRules_AndRunsAgain()
+        {
+            string id = NewId(), dwid = "DT" + id;
+            DateTime today = DateTime.Today;
+            bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YA" + id, grid = "GA" + id, csrq = today.AddYears(-36), mcyj = today.AddDays(-140), dwid = dwid, zt = 0 });
+            bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YB" + id, grid = "GB" + id, csrq = today.AddYears(-25), ckdj = true, ckdj_fmrq = today.AddDays(-50), dwid = dwid, zt = 0 });
+            bSjycfgwycf.Add(new sj_ycf_gwycf { yhid = "Y01", gwycfid = "GC" + id, ycfid = "YB" + id, dwid = dwid, zt = 0 });
+            bSjycfgwycfgwys.Add(new sj_ycf_gwycf_gwys { yhid = "Y01", gwycfysid = "GS" + id, gwycfid = "GC" + id, gwys = "妊娠期糖尿病", zt = 0 });
+            Func<string, List<sj_gaxx_props_tags>> tags = gaid => bSjgaxxpropstags.GetModelFilter("Y01", " and gaid='" + gaid + "' order by leve");
+
+            BzInterFace.SetTags("Y01", dwid);
+            BzInterFace.SetTags("Y01", dwid);
+
+            Assert.Equal(new[] { "高龄孕妇", "孕中期" }, tags("YA" + id).Select(t => t.mc));
+            Assert.Equal(today.AddDays(140), tags("YA" + id)[0].exptime);
+            Assert.Equal(new[] { "产后42天以上", "妊娠期糖尿病" }, tags("YB" + id).Select(t => t.mc));
+            Assert.Equal(today.AddDays(-8), tags("YB" + id)[0].exptime);
+            Assert.NotNull(bSjgaxxprops.GetModel("Y01", "GB" + id));
+        }
+
+        [Fact]
         public void Hydkd_OrdersAtTheHis_AndTheMedicalApplyUrl_NotWhenUnconfigured()
         {
             int from = TestWeb.LogLines();

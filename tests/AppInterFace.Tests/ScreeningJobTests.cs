@@ -52,13 +52,14 @@ namespace AppInterFace.Tests
                 }));
             }
             string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "LASC_AUTO_DATA【" + DateTime.Now.ToString("yyyyMMdd") + "】.txt");
-            long logStart = File.Exists(log) ? new FileInfo(log).Length : 0;
+            int logStart = File.Exists(log) ? File.ReadAllText(log).Length : 0;
             int from = TestWeb.LogLines();
 
             TestWeb.Call("BZ_IO_AutoWrite", null, TestWeb.Form("yhid", "Y01", "dwid", "D01", "resultData", items.ToString()));
 
-            Func<string> newLog = () => File.Exists(log) ? File.ReadAllText(log).Substring((int)Math.Min(logStart, File.ReadAllText(log).Length)) : "";
+            Func<string> newLog = () => File.Exists(log) ? File.ReadAllText(log).Substring(logStart) : "";
             WaitFor(() => newLog().Contains("HPV写入异常:检查日期不能大于当前日期"));
+            Assert.Contains("组织病理写入完成", newLog());
             sj_lasc_gja_hpv hpv = bSjlascgjahpv.GetModel("Y01", dj);
             Assert.Equal(new[] { "阳性", "HPV亚型", "16", "D01", "R01" }, new[] { hpv.hpv_jg, hpv.hpv_lx, hpv.hpv_fx, hpv.jcdwid, hpv.jcr });
             sj_lasc_gja_gjxb gjxb = bSjlascgjagjxb.GetModel("Y01", dj);
@@ -200,15 +201,6 @@ namespace AppInterFace.Tests
         }
 
         [Fact]
-        public void ZZDiag()
-        {
-            TestWeb.Call("NoSuch", null, "");
-            var cs = System.Configuration.ConfigurationManager.ConnectionStrings;
-            string info = "count=" + cs.Count + " names=" + string.Join(",", cs.Cast<System.Configuration.ConnectionStringSettings>().Select(c => c.Name)) + " fn=" + System.Configuration.ConfigurationManager.AppSettings["_FN"] + " cfg=" + AppDomain.CurrentDomain.SetupInformation.ConfigurationFile + " exists=" + File.Exists(Path.Combine(TestWeb.Root, "web.config")) + " base=" + AppDomain.CurrentDomain.BaseDirectory + " webcs=" + System.Web.Configuration.WebConfigurationManager.ConnectionStrings.Count;
-            Assert.True(false, info);
-        }
-
-        [Fact]
         public void XsescWriteBackJbsj_MarksEachCardSent()
         {
             string id = NewId();
@@ -236,7 +228,7 @@ namespace AppInterFace.Tests
             }
             JObject answer = JObject.Parse(TestWeb.Call("writeLoadResult", null, TestWeb.Form("yhid", "Y01", "datalist", datalist.ToString())));
 
-            Assert.Equal("200", answer.ToString());
+            Assert.Equal("200", (string)answer["statusCode"]);
             sj_xsesc_syxk[] cards = Enumerable.Range(0, 4).Select(i => bSjxsescsyxk.GetModel("Y01", "SY" + id + i)).ToArray();
             Assert.Equal(new[] { 9.5m, 3m, 3m, 8m }, cards.Select(c => c.ch));
             Assert.Equal(new[] { "阳性", "阴性", "阴性", "阳性" }, cards.Select(c => c.ch_jg));

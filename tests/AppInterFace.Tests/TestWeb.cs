@@ -20,11 +20,14 @@ namespace AppInterFace.Tests
 
         static TestWeb()
         {
-            // once System.Web has started, Mono reads all configuration as a web app's: from the web root's web.config when
-            // the domain is marked hosted (else from <entry assembly>.config, which the test runner's domain lacks); give it the tests' own
+            // once System.Web has started (any use, Form's encoding too), Mono reads all configuration as a web app's: the app's
+            // paths must be set before, and its web.config is read from the root when the domain is marked hosted (else from
+            // <entry assembly>.config, which the test runner's domain lacks); give it the tests' own
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".appPath", Root + "/");
+            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
             Directory.CreateDirectory(Root);
             File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, Path.Combine(Root, "web.config"), true);
-            AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
         }
 
         public static loginCzy Czy()
@@ -37,9 +40,6 @@ namespace AppInterFace.Tests
         /// </summary>
         public static string Call(string method, string query, string body, string contentType = "application/x-www-form-urlencoded")
         {
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-            AppDomain.CurrentDomain.SetData(".appPath", Root + "/");
-            Directory.CreateDirectory(Root);
             Request worker = new Request("m=" + method + (string.IsNullOrEmpty(query) ? "" : "&" + query), body, contentType);
             HttpContext context = new HttpContext(worker);
             new InterFaceHandler().ProcessRequest(context);
