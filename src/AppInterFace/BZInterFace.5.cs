@@ -770,6 +770,7 @@ namespace AppInterFace
                     bRzexcption.WriteExcption("LisWriteSave", ex, Czy);
                 }
             }
+            DbHelper.ExecuteSqlTran(sqlListrz);
             if (otherIds.Count > 0)
             {
                 otheTrigger(Czy, otherIds);

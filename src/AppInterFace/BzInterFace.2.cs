@@ -205,6 +205,7 @@ namespace AppInterFace
                     dbll.bRzexcption.WriteExcption(nameof(PreWriteSave), ex, Czy);
                 }
             }
+            DbHelper.ExecuteSqlTran(sqlArray);
         }
 
         #endregion

@@ -721,6 +721,7 @@ namespace AppInterFace
                     bRzexcption.WriteExcption("LisWriteSave", ex, Czy);
                 }
             }
+            JDBGeneral.DbHelper.ExecuteSqlTran(sqlList);
             Yh_BZ_IO_LisAutoWrite("Lis", _dyb, _dybid, mode.jzid, yzid, Czy);
         }
         #endregion

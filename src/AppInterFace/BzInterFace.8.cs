@@ -212,6 +212,7 @@ namespace AppInterFace
                     dbll.bRzexcption.WriteExcption("PacsWriteSave", ex, Czy);
                 }
             }
+            JDBGeneral.DbHelper.ExecuteSqlTran(Sqlarr);
 
         }
 
@@ -359,6 +360,7 @@ namespace AppInterFace
                     dbll.bRzexcption.WriteExcption("PreWriteSave", ex, Czy);
                 }
             }
+            JDBGeneral.DbHelper.ExecuteSqlTran(Sqlarr);
 
         }
 

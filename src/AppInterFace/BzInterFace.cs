@@ -103,6 +103,7 @@ namespace AppInterFace
                             bRzexcption.WriteExcption("BZ_IO_WriteBack", ex, Czy);
                         }
                     }
+                    JDBGeneral.DbHelper.ExecuteSqlTran(SqlArray);
                     statusCode = "200";
                     message = "数据处理完成";
                     if (arrErr.Count > 0)
@@ -417,6 +418,7 @@ namespace AppInterFace
                     bRzexcption.WriteExcption("LisWriteSave", ex, Czy);
                 }
             }
+            JDBGeneral.DbHelper.ExecuteSqlTran(SqlArray);
             if (jzjlList.Count > 0)
             {
                 otherInterfaceTrigger(Czy, jzjlList);
@@ -641,6 +643,7 @@ namespace AppInterFace
                     bRzexcption.WriteExcption("PacsWriteSave", ex, Czy);
                 }
             }
+            JDBGeneral.DbHelper.ExecuteSqlTran(SqlArray);
         }
     }
 }

@@ -1947,13 +1947,16 @@ BEGIN
     FROM sj_ycf_jbzl WHERE ycfid = p_daid AND zt = 0;
 END//
 
--- The unit's cases for archive tags (SetTags): 'gaxx' the open obstetric archives (pregnant or, after delivery, postpartum);
--- 'params' their extra attributes as strings, the high-risk factors as diagnoses (code zd)
+-- The unit's cases for archive tags (SetTags): 'gaxx' the open obstetric archives (pregnant or, after delivery, postpartum)
+-- and the newborns as children (their own grid); 'params' their extra attributes as strings, the high-risk factors as diagnoses (code zd)
 CREATE OR REPLACE PROCEDURE proc_fyjk_szzcdata(IN p_mode varchar(20), IN p_yhid varchar(100), IN p_dwid varchar(255))
 BEGIN
     IF p_mode = 'gaxx' THEN
         SELECT ycfid AS gaid, grid, yhid, '女' AS xb, csrq, IF(ckdj = 1, '产妇', '孕妇') AS tsrq, mcyj, ckdj_fmrq AS fmrq, lxdh, 'sj_ycf_jbzl' AS gadyb
-        FROM sj_ycf_jbzl WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND ja = 0 AND csrq IS NOT NULL;
+        FROM sj_ycf_jbzl WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND ja = 0 AND csrq IS NOT NULL
+        UNION ALL
+        SELECT etid, etid, yhid, xb, cssj, '儿童', NULL, NULL, NULL, 'sj_ycf_ck_xsedj'
+        FROM sj_ycf_ck_xsedj WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND cssj IS NOT NULL;
     ELSEIF p_mode = 'params' THEN
         SELECT gw.ycfid AS gaid, 'zd' AS code, ys.gwys AS value, '' AS unit
         FROM sj_ycf_gwycf gw INNER JOIN sj_ycf_gwycf_gwys ys ON ys.yhid = gw.yhid AND ys.gwycfid = gw.gwycfid

@@ -87,7 +87,7 @@ namespace AppInterFace.Tests
 
         private static string PostDischarges(params JObject[] items)
         {
-            foreach (JObject item in items)
+            foreach (JObject item in items.Distinct())
             {
                 bSjhiswriteback.Add(new sj_his_writeback { yhid = "Y01", sjid = (string)item["backid"], dwid = "D01", GetState = false, zt = 0 });
             }
@@ -118,6 +118,7 @@ namespace AppInterFace.Tests
             sj_ycf_ck_rydj rydj = bSjycfckrydj.GetModelFilter("Y01", " and daid='" + jbzl.ycfid + "'").Single();
             Assert.Equal("足月顺产", rydj.cy_zd);
             Assert.Equal("产后42天复查", rydj.cy_yz);
+            Assert.Equal("KV" + a, bSjfybjzzjl.GetModel("Y01", rydj.dybid).zyh);
             Assert.NotNull(bSjycfckfmdj.GetModel("Y01", rydj.ckid));
             Assert.Equal(new[] { "ET" + a + "1", "ET" + a + "2" }, bSjycfckxsedj.GetModelFilter("Y01", " and ckid='" + rydj.ckid + "' order by tc").Select(x => x.etid));
             Assert.Equal(8, bSjycfckxsedjaspf.GetModelFilter("Y01", " and etid='ET" + a + "2'").Single().zf);
@@ -266,6 +267,8 @@ namespace AppInterFace.Tests
             bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YB" + id, grid = "GB" + id, csrq = today.AddYears(-25), ckdj = true, ckdj_fmrq = today.AddDays(-50), dwid = dwid, zt = 0 });
             bSjycfgwycf.Add(new sj_ycf_gwycf { yhid = "Y01", gwycfid = "GC" + id, ycfid = "YB" + id, dwid = dwid, zt = 0 });
             bSjycfgwycfgwys.Add(new sj_ycf_gwycf_gwys { yhid = "Y01", gwycfysid = "GS" + id, gwycfid = "GC" + id, gwys = "妊娠期糖尿病", zt = 0 });
+            bSjycfckxsedj.Add(new sj_ycf_ck_xsedj { yhid = "Y01", etid = "EA" + id, xb = "男", cssj = today.AddMonths(-38), dwid = dwid, zt = 0 });
+            bSjycfckxsedj.Add(new sj_ycf_ck_xsedj { yhid = "Y01", etid = "EB" + id, xb = "女", cssj = today.AddMonths(-8), dwid = dwid, zt = 0 });
             Func<string, List<sj_gaxx_props_tags>> tags = gaid => bSjgaxxpropstags.GetModelFilter("Y01", " and gaid='" + gaid + "' order by leve");
 
             BzInterFace.SetTags("Y01", dwid);
@@ -275,6 +278,8 @@ namespace AppInterFace.Tests
             Assert.Equal(today.AddDays(140), tags("YA" + id)[0].exptime);
             Assert.Equal(new[] { "产后42天以上", "妊娠期糖尿病" }, tags("YB" + id).Select(t => t.mc));
             Assert.Equal(today.AddDays(-8), tags("YB" + id)[0].exptime);
+            Assert.Equal("男童", tags("EA" + id).Single().mc);
+            Assert.Equal(today.AddMonths(-8).AddYears(12), tags("EB" + id).Single(t => t.mc == "婴儿").exptime);
             Assert.NotNull(bSjgaxxprops.GetModel("Y01", "GB" + id));
         }
 

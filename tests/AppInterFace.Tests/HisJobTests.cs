@@ -82,6 +82,7 @@ namespace AppInterFace.Tests
             Assert.Equal("P" + reg, rows[0].Number);
             Assert.Equal("MZ9", rows[1].Number);
             Assert.All(rows, r => Assert.True(r.zt == 0 && !r.GetState && r.dwid == "D01"));
+            Assert.Equal(2, Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._HIS + ".dbo.rz_sj_his_writeback where RegisterId='" + reg + "' and czlx='add'")));
             WaitFor(() => TestWeb.Received("/his/HisResultLoad", from).Count > 0);
             Assert.Equal("D01", (string)TestWeb.Received("/his/HisResultLoad", from)[0]["form"]["dwid"]);
 
@@ -214,6 +215,7 @@ namespace AppInterFace.Tests
             AutoWrite("BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) });
 
             WaitFor(() => bSjhiswriteback.GetModelFilter("Y01", " and sjid like '%" + id + "%' and (GetState=1 or zt=1)").Count == 5);
+            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl where jzid='JZ" + id + "'")) == 4);
             Assert.Equal(1, bSjhiswriteback.GetModel("Y01", "LISRGX" + id + "L9").zt);
             string visit = " and jzid='JZ" + id + "'";
             Dictionary<string, sj_fybj_yzjl> orders = bSjfybjyzjl.GetModelFilter("Y01", visit).ToDictionary(o => o.yzmc);
