@@ -6,6 +6,7 @@ STANDIN_PORT=${STANDIN_PORT:-8099}
 need=""
 command -v mono >/dev/null || need="$need mono-complete"
 command -v mariadb >/dev/null || need="$need mariadb-server"
+command -v curl >/dev/null || need="$need curl"
 if [ -n "${WEB:-}" ]; then
   command -v nginx >/dev/null || need="$need nginx"
   command -v fastcgi-mono-server4 >/dev/null || need="$need mono-fastcgi-server4"

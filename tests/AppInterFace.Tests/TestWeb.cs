@@ -7,6 +7,9 @@ using System.Web;
 using Newtonsoft.Json.Linq;
 using db;
 
+// the tests share the stand-in's request log and the seed unit: one at a time
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AppInterFace.Tests
 {
     /// <summary>
