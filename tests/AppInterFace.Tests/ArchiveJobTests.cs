@@ -6,17 +6,13 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using db;
 using dbll;
+using static AppInterFace.Tests.TestWeb;
 using JDBGeneral;
 
 namespace AppInterFace.Tests
 {
     public class ArchiveJobTests
     {
-        private static string NewId()
-        {
-            return Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
         private static void Insert(string table, object row)
         {
             DbHelper.ExecuteSqlTran(new ArrayList { DalModel.InsertCommand(DbHelper._FN + ".dbo." + table, DalModel.Values(row)) });

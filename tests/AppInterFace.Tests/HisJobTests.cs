@@ -7,30 +7,12 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using db;
 using dbll;
+using static AppInterFace.Tests.TestWeb;
 
 namespace AppInterFace.Tests
 {
     public class HisJobTests
     {
-        private const string StandIn = "http://127.0.0.1:8098";
-
-        private static string NewId()
-        {
-            return Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        /// <summary>
-        /// The jobs hand their work to a Task; waits until it shows
-        /// </summary>
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 150 && !done(); i++)
-            {
-                Thread.Sleep(200);
-            }
-            Assert.True(done());
-        }
-
         private static void Visit(string id, string daid)
         {
             bSjfybjjzjl.Add(new sj_fybj_jzjl { yhid = "Y01", jzid = "JZ" + id, daid = daid, ghid = "RG" + id, patientid = "P" + id, jzyyid = "D01", jzksid = "K1", jzksmc = "产科门诊", jzrq = DateTime.Now, dwid = "D01", zt = 0 });

@@ -8,27 +8,12 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using db;
 using dbll;
+using static AppInterFace.Tests.TestWeb;
 
 namespace AppInterFace.Tests
 {
     public class ScreeningJobTests
     {
-        private const string StandIn = "http://127.0.0.1:8098";
-
-        private static string NewId()
-        {
-            return Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 150 && !done(); i++)
-            {
-                Thread.Sleep(200);
-            }
-            Assert.True(done());
-        }
-
         [Fact]
         public void LascAutoWrite_SavesHpvTctPathology_DownloadsTheReport_AndRefusesAFutureHpv()
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Web;
 using Newtonsoft.Json.Linq;
 using db;
@@ -20,6 +21,24 @@ namespace AppInterFace.Tests
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "fybj-web");
         public const string StandInLog = "/tmp/standin-test.log";
+        public const string StandIn = "http://127.0.0.1:8098";
+
+        public static string NewId()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 12);
+        }
+
+        /// <summary>
+        /// The jobs hand their work to a Task; waits until it shows
+        /// </summary>
+        public static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 150 && !done(); i++)
+            {
+                Thread.Sleep(200);
+            }
+            Xunit.Assert.True(done());
+        }
 
         static TestWeb()
         {
