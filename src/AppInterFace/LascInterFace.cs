@@ -648,6 +648,8 @@ namespace AppInterFace
             //关闭输出流  
             FileStream.Close();
             FileStream.Dispose();
+            myStream.Close();
+            myHttpWebResponse.Close();
             return @"REPORTS/" + writeback.ReportType + "/" + writeback.Id + "_" + writeback.AdiconBarcode+".pdf";
         }
 

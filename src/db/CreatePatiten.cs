@@ -5,5 +5,7 @@ namespace db
     /// </summary>
     public class CreatePatiten
     {
+        public string PatientID { get; set; }
+        public string Number { get; set; }
     }
 }

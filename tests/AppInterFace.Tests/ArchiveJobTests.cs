@@ -301,7 +301,7 @@ namespace AppInterFace.Tests
         }
 
         [Fact]
-        public void CreatePatiten_MakesTheCardAtTheHis_NotWhenUnconfigured()
+        public void CreatePatiten_MakesTheCardAtTheHis_AndHandsBackThePatient_NotWhenUnconfigured()
         {
             string id = NewId();
             int from = TestWeb.LogLines();
@@ -309,9 +309,11 @@ namespace AppInterFace.Tests
             CreatePatiten model;
 
             Assert.Equal("", BzInterFace.BZ_CreatePatiten(TestWeb.Czy(), parames, out model));
-            Assert.NotNull(model);
-            JToken sent = TestWeb.Received("/his/HISCreatPatien", from).Single()["form"];
-            Assert.Equal(new[] { "建卡" + id, "110101199001011234", "HISCreatPatien" }, new[] { "Name", "ContactID", "ioprop" }.Select(k => (string)sent[k]));
+            JObject line = TestWeb.Received("/his/HISCreatPatien", from).Single();
+            Assert.Equal(new[] { "建卡" + id, "110101199001011234", "HISCreatPatien" }, new[] { "Name", "ContactID", "ioprop" }.Select(k => (string)line["form"][k]));
+            // the new patient the HIS answered comes back to the caller
+            JToken made = JObject.Parse((string)line["response"])["data"];
+            Assert.Equal(new[] { (string)made["PatientID"], (string)made["Number"] }, new[] { model.PatientID, model.Number });
 
             Assert.Equal("Name (or xm) is required", BzInterFace.BZ_CreatePatiten(TestWeb.Czy(), new JArray(), out model));
             Assert.Null(model);

@@ -15,7 +15,7 @@ namespace AppInterFace.Tests
     public class ScreeningJobTests
     {
         [Fact]
-        public void LascAutoWrite_SavesHpvTctPathology_DownloadsTheReport_AndRefusesAFutureHpv()
+        public void LascAutoWrite_SavesHpvTctPathology_DownloadsEachReport_AndRefusesAFutureHpv()
         {
             string id = NewId(), dj = "DJ" + id, djFuture = "DF" + id;
             string[] types = { "HPV", "TCT", "组织病理" };
@@ -27,7 +27,7 @@ namespace AppInterFace.Tests
             for (int i = 0; i <= types.Length; i++)
             {
                 string d = i < types.Length ? dj : djFuture, type = i < types.Length ? types[i] : "HPV", bc = "BC" + id + i;
-                bSjlascwriteback.Add(new sj_lasc_writeback { yhid = "Y01", sjid = "WB" + id + i, Id = d, ReportType = type, AdiconBarcode = bc, GetImages = i == 0, ImgagesUrl = i == 0 ? "rep" + id + ".pdf" : null });
+                bSjlascwriteback.Add(new sj_lasc_writeback { yhid = "Y01", sjid = "WB" + id + i, Id = d, ReportType = type, AdiconBarcode = bc, GetImages = i < types.Length, ImgagesUrl = "rep" + id + i + ".pdf" });
                 bSjlascgjabbjl.Add(new sj_lasc_gja_bbjl { yhid = "Y01", djid = d, bblx = type, bbbh = bc });
                 items.Add(JObject.FromObject(new
                 {
@@ -54,11 +54,15 @@ namespace AppInterFace.Tests
             Assert.Equal("[HPV检查][宫颈细胞检查][组织病理]", bSjlascscdj.GetModel("Y01", dj).lasc_process);
             Assert.Equal("意见TCT", bSjlascgjabbjl.GetModel("Y01", dj, "TCT", "BC" + id + 1).repidea);
             Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(0, 4).Select(i => bSjlascwriteback.GetModel("Y01", "WB" + id + i).GetStatus));
-            // the report of the first writes back as a file under REPORTS/ and a picture row
-            string url = "REPORTS/HPV/" + dj + "_BC" + id + "0.pdf";
-            Assert.Equal(url, bSjphotoimg.GetModel("Y01", "sj_lasc_gja_hpv", dj).httpurl);
-            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)));
-            Assert.Single(TestWeb.Received("/files/rep" + id + ".pdf", from));
+            // each report writes back as a file under REPORTS/ and a picture row; three downloads in a row (Mono keeps two connections a host)
+            string[] tables = { "sj_lasc_gja_hpv", "sj_lasc_gja_gjxb", "sj_lasc_gja_blzd" };
+            for (int i = 0; i < types.Length; i++)
+            {
+                string url = "REPORTS/" + types[i] + "/" + dj + "_BC" + id + i + ".pdf";
+                Assert.Equal(url, bSjphotoimg.GetModel("Y01", tables[i], dj).httpurl);
+                Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)));
+                Assert.Single(TestWeb.Received("/files/rep" + id + i + ".pdf", from));
+            }
             // the future-dated HPV is not saved
             Assert.Null(bSjlascgjahpv.GetModel("Y01", djFuture));
             Assert.Equal("", bSjlascscdj.GetModel("Y01", djFuture).lasc_process);
