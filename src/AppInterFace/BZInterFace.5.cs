@@ -636,6 +636,7 @@ namespace AppInterFace
                         //生成日志
                         bSjfybjyzjl.Add(yzModel);
                         sqlListrz.Add(bRzsjfybjyzjl.WrieteRzSql(yzModel, Czy, "add", "数据采集生成医嘱信息"));
+                        mxsl++;
                     }
                     //化验单
                     bool NewAdd = true;

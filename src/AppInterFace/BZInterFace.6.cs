@@ -142,14 +142,13 @@ namespace AppInterFace
             JArray js = new JArray();
             JObject jb = new JObject();
             StringBuilder sb = new StringBuilder();
-            string url = System.Configuration.ConfigurationManager.AppSettings["MedicalApplyUrl"];
             try
             {
 
                 dm_xtgl_iosetting model = ioSettingLoad(Czy, "http", "Other", "HIS婚检孕优开单二次接口");
                 if (model != null)
                 {
-                    jb = JObject.Parse(HttpHelper.HttpPostJson(url, "POST", "UTF-8", objParm.ToString()));
+                    jb = JObject.Parse(HttpHelper.HttpPostJson(model.ioaddress.ToString(), "POST", "UTF-8", objParm.ToString()));
                 }
                 else
                 {
@@ -365,7 +364,7 @@ namespace AppInterFace
                                                     }
                                                     if (sj2["ywsx"].ToString() == "Cr")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.jg = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.jg = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "LQJSC")
                                                     {
@@ -382,9 +381,9 @@ namespace AppInterFace
                                                     {
                                                         if (!string.IsNullOrEmpty(sj2["result"].ToString()))
                                                         {
-                                                            bsxw.gbzam = Convert.ToDecimal(sj2["result"].ToString());
+                                                            bsxw.gbzam = LabDecimal(sj2["result"].ToString());
                                                             bsxw.zam_yc = sj2["result"].ToString();
-                                                            if (Convert.ToDecimal(sj2["result"].ToString()) > 40)
+                                                            if (LabDecimal(sj2["result"].ToString()) > 40)
                                                             {
                                                                 bsxw.zam = "异常";
                                                             }
@@ -517,7 +516,7 @@ namespace AppInterFace
                                                     {
                                                         if (!string.IsNullOrEmpty(sj2["result"].ToString()))
                                                         {
-                                                            bsxw.xt = Convert.ToDecimal(sj2["result"].ToString());
+                                                            bsxw.xt = LabDecimal(sj2["result"].ToString());
                                                         }
                                                     }
                                                     if (sj2["ywsx"].ToString() == "XSXB")
@@ -564,19 +563,19 @@ namespace AppInterFace
                                                     }
                                                     if (sj2["ywsx"].ToString() == "HGB")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.xhdb = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.xhdb = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "RBC")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.hxb = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.hxb = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "PLT")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.xxb = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.xxb = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "WBC")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.bxb = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.bxb = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "MON%" || sj2["ywsx"].ToString() == "Mon%")
                                                     {
@@ -600,19 +599,19 @@ namespace AppInterFace
                                                     }
                                                     if (sj2["ywsx"].ToString() == "Cr")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.jg = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.jg = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "TSH")
                                                     {
-                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.cjzxjs = Convert.ToDecimal(sj2["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(sj2["result"].ToString())) bsxw.cjzxjs = LabDecimal(sj2["result"].ToString());
                                                     }
                                                     if (sj2["ywsx"].ToString() == "ALT")
                                                     {
                                                         if (!string.IsNullOrEmpty(sj2["result"].ToString()))
                                                         {
-                                                            bsxw.gbzam = Convert.ToDecimal(sj2["result"].ToString());
+                                                            bsxw.gbzam = LabDecimal(sj2["result"].ToString());
                                                             bsxw.zam_yc = sj2["result"].ToString();
-                                                            if (Convert.ToDecimal(sj2["result"].ToString()) > 40)
+                                                            if (LabDecimal(sj2["result"].ToString()) > 40)
                                                             {
                                                                 bsxw.zam = "异常";
                                                             }

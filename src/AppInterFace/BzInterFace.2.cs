@@ -59,6 +59,7 @@ namespace AppInterFace
                             ybyz.last_modified = DateTime.Now;
                             dbll.bSjfybjyzjl.Add(ybyz);
                             sqlArray.Add(dbll.bRzsjfybjyzjl.WrieteRzSql(ybyz, Czy, dbenum.EnumWriteRzType.add.ToString(), "数据采集生成医嘱信息"));
+                            xh++;
                         }
                         bool isadd = true;
                         //新建处方单主表信息
@@ -232,6 +233,7 @@ namespace AppInterFace
             }
             catch (Exception)
             {
+                throw;
             }
             return model;
         }

@@ -128,7 +128,7 @@ namespace AppInterFace
                                     modelYY.dwid = Czy.dwid;
                                     modelYY.zt = Convert.ToByte(0);
 
-                                    modelYY.yyrq = modelJBZL1.ckdj_fmrq.AddMonths(3);
+                                    modelYY.yyrq = modelJBZL1.ckdj_fmrq.AddDays(180);
                                     modelYY.yyrq_sj = "上午";
                                     try
                                     {
@@ -183,6 +183,8 @@ namespace AppInterFace
                             {
                                 string backid = item["backid"].ToString();//回写ID
                                 JDBGeneral.DbHelper.ExecuteSql("exec " + JDBGeneral.DbHelper._HIS + ".dbo.proc_his_writeBack_finish '" + yhid.Replace("'", "''") + "','" + backid.Replace("'", "''") + "','" + dwid.Replace("'", "''") + "'");
+                                code = JGeneral.StatusCode._200;
+                                message = "数据提交成功";
                             }
 
                         }
@@ -192,6 +194,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
+                code = "400";
                 message = ex.Message.ToString();
             }
             json.Add("statusCode", code);

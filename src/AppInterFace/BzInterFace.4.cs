@@ -300,9 +300,9 @@ namespace AppInterFace
                 modelJbzl.last_modified = DateTime.Now;
                 AddBaoCunJbzl = true;
             }
-            // These flags are refreshed even on an existing archive. ycfsw follows whether any
+            // These flags are refreshed even on an existing archive. gwycf is set when any
             // high-risk factors arrived in this call.
-            modelJbzl.ycfsw = hisGwys.Count > 0;
+            modelJbzl.gwycf = modelJbzl.gwycf || hisGwys.Count > 0;
             modelJbzl.ckdj = true;
             modelJbzl.ckdj_fmrq = Convert.ToDateTime(Obj["fmsj"].ToString());
 
@@ -350,7 +350,7 @@ namespace AppInterFace
                     modelJbqk.ar_xm = "/";
                 }
                 List.Add(bSjycfjbqk.AddSql(modelJbqk));
-                ListRz.Add(bRzsjycfjbqk.WrieteRzSql(modelJbqk, Czy, "edit", "产后出院登记"));
+                ListRz.Add(bRzsjycfjbqk.WrieteRzSql(modelJbqk, Czy, "add", "产后出院登记"));
             }
             #endregion
 

@@ -200,7 +200,7 @@ namespace AppInterFace
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "Cr")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) n.jg = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) n.jg = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "LQJSC")
                                                     {
@@ -217,9 +217,9 @@ namespace AppInterFace
                                                     {
                                                         if (!string.IsNullOrEmpty(jyobj["result"].ToString()))
                                                         {
-                                                            n.gbzam = Convert.ToDecimal(jyobj["result"].ToString());
+                                                            n.gbzam = LabDecimal(jyobj["result"].ToString());
                                                             n.zam_yc = jyobj["result"].ToString();
-                                                            if (Convert.ToDecimal(jyobj["result"].ToString()) > 40)
+                                                            if (LabDecimal(jyobj["result"].ToString()) > 40)
                                                             {
                                                                 n.zam = "异常";
                                                             }
@@ -348,7 +348,7 @@ namespace AppInterFace
                                                     {
                                                         if (!string.IsNullOrEmpty(jyobj["result"].ToString()))
                                                         {
-                                                            v.xt = Convert.ToDecimal(jyobj["result"].ToString());
+                                                            v.xt = LabDecimal(jyobj["result"].ToString());
                                                         }
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "XSXB")
@@ -395,19 +395,19 @@ namespace AppInterFace
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "HGB")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.xhdb = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.xhdb = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "RBC")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.hxb = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.hxb = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "PLT")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.xxb = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.xxb = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "WBC")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.bxb = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.bxb = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "MON%" || jyobj["ywsx"].ToString() == "Mon%")
                                                     {
@@ -431,19 +431,19 @@ namespace AppInterFace
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "Cr")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.jg = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.jg = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "TSH")
                                                     {
-                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.cjzxjs = Convert.ToDecimal(jyobj["result"].ToString());
+                                                        if (!string.IsNullOrEmpty(jyobj["result"].ToString())) v.cjzxjs = LabDecimal(jyobj["result"].ToString());
                                                     }
                                                     if (jyobj["ywsx"].ToString() == "ALT")
                                                     {
                                                         if (!string.IsNullOrEmpty(jyobj["result"].ToString()))
                                                         {
-                                                            v.gbzam = Convert.ToDecimal(jyobj["result"].ToString());
+                                                            v.gbzam = LabDecimal(jyobj["result"].ToString());
                                                             v.zam_yc = jyobj["result"].ToString();
-                                                            if (Convert.ToDecimal(jyobj["result"].ToString()) > 40)
+                                                            if (LabDecimal(jyobj["result"].ToString()) > 40)
                                                             {
                                                                 v.zam = "异常";
                                                             }
@@ -517,13 +517,14 @@ namespace AppInterFace
             Czy.xm = "interface";
             string _dyb = res["dyb"];
             string _dybid = res["dybid"];
+            string _LisInterface = res["DataType"];
+            string _resultData = res["resultData"];
             JObject ObjResult = new JObject();
             Task task = new Task(() =>
             {
                 try
                 {
-                    string _LisInterface = res["DataType"];
-                    ObjResult = JObject.Parse(res["resultData"]);
+                    ObjResult = JObject.Parse(_resultData);
                     if (((JObject)ObjResult)["statusCode"].ToString() == "200")
                     {
                         switch (_LisInterface)
@@ -571,6 +572,7 @@ namespace AppInterFace
             sj_fybj_jzjl mode = new sj_fybj_jzjl();
             string daid = String.Empty;
             string yzid = String.Empty;
+            string jzid = String.Empty;
             foreach (I_Lis lisobj in LisArray)
             {
                 try
@@ -583,11 +585,9 @@ namespace AppInterFace
                     mode = bSjfybjjzjl.jzjlSearch(Czy, lisobj.PatientID, lisobj.RegisterId, lisobj.Number, _dyb, _dybid, daid.ToString());
                     if (mode != null)
                     {
+                        jzid = mode.jzid;
                         object _yzid = JDBGeneral.DbHelper.GetSingle("select top 1 yzid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_yzjl  where jzid='" + EscapeSqlValue(mode.jzid) + "' and zt=0");
-                        if (_yzid != null)
-                        {
-                            yzid = _yzid.ToString();
-                        }
+                        yzid = _yzid != null ? _yzid.ToString() : String.Empty;
                         bool isAdd = true;
                         sj_fybj_yzjl_hyjc mode_hyjc = new sj_fybj_yzjl_hyjc();
                         
@@ -722,13 +722,22 @@ namespace AppInterFace
                 }
             }
             JDBGeneral.DbHelper.ExecuteSqlTran(sqlList);
-            Yh_BZ_IO_LisAutoWrite("Lis", _dyb, _dybid, mode.jzid, yzid, Czy);
+            Yh_BZ_IO_LisAutoWrite("Lis", _dyb, _dybid, jzid, yzid, Czy);
         }
         #endregion
 
         private static string EscapeSqlValue(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// 化验数值结果，非数字结果(如"<0.5")不写数值
+        /// </summary>
+        private static decimal LabDecimal(string value)
+        {
+            decimal d;
+            return decimal.TryParse(value, out d) ? d : DefaultValue.DefaultValueForDecimal;
         }
 
         private static string EscapeSqlName(string name)

@@ -42,7 +42,7 @@ namespace AppInterFace
                     {
                         object idobj = JDBGeneral.DbHelper.GetSingle("select top 1 yzid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_yzjl " +
                             " where jzid='" + jl.jzid + "' and zt=0");
-                        if (idobj != null) yzid = idobj.ToString();
+                        yzid = idobj != null ? idobj.ToString() : string.Empty;
 
                         interfaceWriteRz(Czy.yhid, Czy.dwid, "PacsWriteSave", "PACS结果写影像单", Newtonsoft.Json.JsonConvert.SerializeObject(item));
                         #region 影像单主表
@@ -116,7 +116,7 @@ namespace AppInterFace
                                 imgitem.zt = 0;
                                 imgitem.last_modified = System.DateTime.Now;
                             }
-                            string yxtype = "http", imgmsg = string.Empty;
+                            string yxtype = imgitems.FileType, imgmsg = string.Empty;
                             switch (imgitems.FileType)
                             {
                                 case "base64":
@@ -125,7 +125,7 @@ namespace AppInterFace
                                 case "二进制":
                                     try
                                     {
-                                        byte[] data = System.Text.Encoding.Default.GetBytes(imgitems.File);
+                                        byte[] data = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(imgitems.File);
                                         System.IO.MemoryStream ms = new MemoryStream(data);
 
                                         string imgurls = res.MapPath("/") + "Photo\\PACS\\";
@@ -182,7 +182,7 @@ namespace AppInterFace
 
                             if (Lascmodel != null)
                             {
-                                interfaceWriteRz(Czy.yhid, Czy.dwid, "[两癌]LisWriteSave", "[两癌]Lis更新通知状态", Newtonsoft.Json.JsonConvert.SerializeObject(hismodel));
+                                interfaceWriteRz(Czy.yhid, Czy.dwid, "[两癌]PacsWriteSave", "[两癌]Pacs更新通知状态", Newtonsoft.Json.JsonConvert.SerializeObject(Lascmodel));
                                 Lascmodel.GetStatus = true;
                                 Lascmodel.GetTime = DateTime.Now.ToString();
                                 dbll.bSjlascwriteback.Update(Lascmodel);
@@ -237,6 +237,9 @@ namespace AppInterFace
                       string.Empty, string.Empty, string.Empty);
                     if (jl != null)
                     {
+                        DataTable yzdt = JDBGeneral.DbHelper.Query(JDBGeneral.DbHelper.CreateCommand("select top 1 yzid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_yzjl where jzid=@jzid and zt=0",
+                            new Dictionary<string, object> { { "jzid", jl.jzid } })).Tables[0];
+                        yzid = yzdt.Rows.Count > 0 ? yzdt.Rows[0]["yzid"].ToString() : string.Empty;
                         #region 影像单主表
                         bool _flag = true;
                         sj_fybj_yzjl_cfd m = new sj_fybj_yzjl_cfd();
@@ -497,7 +500,7 @@ namespace AppInterFace
                                 }
                                 if (mx.ywsx == "Cr")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.jg = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.jg = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "LQJSC")
                                 {
@@ -514,9 +517,9 @@ namespace AppInterFace
                                 {
                                     if (!string.IsNullOrEmpty(mx.jg))
                                     {
-                                        model.gbzam = Convert.ToDecimal(mx.jg);
+                                        model.gbzam = LabDecimal(mx.jg);
                                         model.zam_yc = mx.jg;
-                                        if (Convert.ToDecimal(mx.jg) > 40)
+                                        if (LabDecimal(mx.jg) > 40)
                                         {
                                             model.zam = "异常";
                                         }
@@ -638,7 +641,7 @@ namespace AppInterFace
                                 }
                                 if (mx.ywsx == "KSXTSY")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.xt = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.xt = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "XSXB")
                                 {
@@ -684,19 +687,19 @@ namespace AppInterFace
                                 }
                                 if (mx.ywsx == "HGB")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.xhdb = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.xhdb = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "RBC")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.hxb = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.hxb = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "PLT")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.xxb = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.xxb = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "WBC")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.bxb = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.bxb = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "MON%" || mx.ywsx == "Mon%")
                                 {
@@ -720,19 +723,19 @@ namespace AppInterFace
                                 }
                                 if (mx.ywsx == "Cr")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.jg = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.jg = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "TSH")
                                 {
-                                    if (!string.IsNullOrEmpty(mx.jg)) model.cjzxjs = Convert.ToDecimal(mx.jg);
+                                    if (!string.IsNullOrEmpty(mx.jg)) model.cjzxjs = LabDecimal(mx.jg);
                                 }
                                 if (mx.ywsx == "ALT")
                                 {
                                     if (!string.IsNullOrEmpty(mx.jg))
                                     {
-                                        model.gbzam = Convert.ToDecimal(mx.jg);
+                                        model.gbzam = LabDecimal(mx.jg);
                                         model.zam_yc = mx.jg;
-                                        if (Convert.ToDecimal(mx.jg) > 40)
+                                        if (LabDecimal(mx.jg) > 40)
                                         {
                                             model.zam = "异常";
                                         }

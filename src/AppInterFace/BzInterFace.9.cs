@@ -40,6 +40,10 @@ namespace AppInterFace
                         //添加基础属性 性别 年龄 
                         string gaid = dr["gaid"].ToString();
                         string sex = dr["xb"].ToString();
+                        if (string.IsNullOrEmpty(dr["csrq"].ToString()))
+                        {
+                            continue;
+                        }
                         DateTime csrq = Convert.ToDateTime(dr["csrq"].ToString());
                         string tsrq = dr["tsrq"].ToString();
                         AgeInfo birthAge = BzInterFace.GetAge(csrq, DateTime.Now);
@@ -243,7 +247,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                throw new Exception(ex.StackTrace.ToString());
+                throw new Exception(ex.StackTrace.ToString(), ex);
             }
         }
         /// <summary>

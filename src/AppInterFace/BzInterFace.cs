@@ -162,12 +162,13 @@ namespace AppInterFace
             Czy.dwid = res["dwid"];
             Czy.czyid = "interface";
             Czy.xm = "interface";
+            string DataType = res["DataType"];
+            string resultData = res["resultData"];
             Task task = new Task(() =>
             {
                 try
                 {
-                    string DataType = res["DataType"];
-                    JObject resJson = JObject.Parse(res["resultData"]);
+                    JObject resJson = JObject.Parse(resultData);
                     if (resJson["statusCode"].ToString() == "200")
                     {
                         switch (DataType)
@@ -276,6 +277,7 @@ namespace AppInterFace
                             sj_fybjyzjl.last_modified = DateTime.Now;
                             bSjfybjyzjl.Add(sj_fybjyzjl);
                             SqlArray.Add(bRzsjfybjyzjl.WrieteRzSql(sj_fybjyzjl, Czy, "add", "数据采集生成医嘱信息"));
+                            num++;
                         }
                         bool haveFybjyzjlhyjc = true;
                         sj_fybj_yzjl_hyjc sj_FybjYzjlHyjc = new sj_fybj_yzjl_hyjc();
@@ -464,6 +466,7 @@ namespace AppInterFace
                             sj_fybjyzjl.last_modified = DateTime.Now;
                             bSjfybjyzjl.Add(sj_fybjyzjl);
                             SqlArray.Add(bRzsjfybjyzjl.WrieteRzSql(sj_fybjyzjl, Czy, "add", "数据采集生成医嘱信息"));
+                            num++;
                         }
                         interfaceWriteRz(Czy.yhid, Czy.dwid, "PacsWriteSave", "PACS结果写影像单", JsonConvert.SerializeObject(Pacs));
                         bool havePacsYxjc = true;
@@ -547,7 +550,7 @@ namespace AppInterFace
                                 yzjlyxjcyx.zt = 0;
                                 yzjlyxjcyx.last_modified = DateTime.Now;
                             }
-                            string yxlx = "http";
+                            string yxlx = PacsImg.FileType;
                             string fileUrl = string.Empty;
                             switch (PacsImg.FileType)
                             {
@@ -557,7 +560,7 @@ namespace AppInterFace
                                 case "二进制":
                                     try
                                     {
-                                        byte[] bytes = Encoding.Default.GetBytes(PacsImg.File);
+                                        byte[] bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(PacsImg.File);
                                         MemoryStream memoryStream = new MemoryStream(bytes);
                                         string filePath = res.MapPath("/") + "Photo\\PACS\\";
                                         if (!Directory.Exists(filePath))
@@ -616,7 +619,7 @@ namespace AppInterFace
                             sj_lasc_writeback LascFy = bSjlascwriteback.GetModel(Czy.yhid, Pacs.KeyValue);
                             if (LascFy != null)
                             {
-                                interfaceWriteRz(Czy.yhid, Czy.dwid, "[两癌]LisWriteSave", "[两癌]Lis更新通知状态", JsonConvert.SerializeObject(hisFy));
+                                interfaceWriteRz(Czy.yhid, Czy.dwid, "[两癌]PacsWriteSave", "[两癌]Pacs更新通知状态", JsonConvert.SerializeObject(LascFy));
                                 LascFy.GetStatus = true;
                                 LascFy.GetTime = DateTime.Now.ToString();
                                 bSjlascwriteback.Update(LascFy);

@@ -86,14 +86,14 @@ namespace AppInterFace
                 {
                     JObject gsmobj = JObject.Parse(realValue);
                     jobj.Add("statusCode", gsmobj["returnstatus"].ToString() == "Success" ? StatusCode._200 : StatusCode._400);
-                    jobj.Add("message", gsmobj["message"].ToString());
-                    jobj.Add("remainpoint", gsmobj["remainpoint"].ToString());
-                    jobj.Add("taskID", gsmobj["taskID"].ToString());
-                    jobj.Add("successCounts", gsmobj["successCounts"].ToString());
+                    jobj.Add("message", gsmobj["message"]?.ToString());
+                    jobj.Add("remainpoint", gsmobj["remainpoint"]?.ToString());
+                    jobj.Add("taskID", gsmobj["taskID"]?.ToString());
+                    jobj.Add("successCounts", gsmobj["successCounts"]?.ToString());
                 }
                 else
                 {
-                    jobj.Add("statusCode", StatusCode._200);
+                    jobj.Add("statusCode", StatusCode._400);
                     jobj.Add("message", "返回结果为空");
                 }
             }

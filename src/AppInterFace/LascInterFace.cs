@@ -199,7 +199,7 @@ namespace AppInterFace
                     writebackupdate(Czy, "sj_lasc_gja_hpv", scdj.djid, objHpv["sjid"].ToString());
 
                     //报告单信息写入
-                    bbjlUpdate(hpv_model.yhid, hpv_model.djid, objHpv["ReportType"].ToString(), objHpv["BARCODE"].ToString(), objHpv["REPIDEA"].ToString(), objHpv["SEEINFO"].ToString(), objHpv["SERVGRP"].ToString(), objHpv["TESTGROUP"].ToString(), objHpv["BZRESULT"].ToString());
+                    bbjlUpdate(hpv_model.yhid, hpv_model.djid, objHpv["ReportType"].ToString(), objHpv["BARCODE"]?.ToString(), objHpv["REPIDEA"]?.ToString(), objHpv["SEEINFO"]?.ToString(), objHpv["SERVGRP"]?.ToString(), objHpv["TESTGROUP"]?.ToString(), objHpv["BZRESULT"]?.ToString());
                 }
                 else
                 {
@@ -312,6 +312,10 @@ namespace AppInterFace
                         scdj.lasc_process = scdj.lasc_process.Replace("[宫颈细胞检查]", "") + "[宫颈细胞检查]";
                         ret.Add(bSjlascscdj.UpdateSql(scdj));
                     }
+                }
+                else
+                {
+                    throw new Exception(showmsg);
                 }
                 DbHelper.ExecuteSqlTran(ret);
 
@@ -498,7 +502,10 @@ namespace AppInterFace
                     bRzexcption.WriteExcption("ioBlzdSave", new Exception(showmsg), Czy);
                 }
                 //反写接口写入状态
-                writebackupdate(Czy, "sj_lasc_gja_blzd", scdj.djid, objZzbl["sjid"].ToString());
+                if (string.IsNullOrEmpty(showmsg))
+                {
+                    writebackupdate(Czy, "sj_lasc_gja_blzd", scdj.djid, objZzbl["sjid"].ToString());
+                }
 
                 //报告单信息写入
                 bbjlUpdate(blzd_model.yhid, blzd_model.djid, objZzbl["ReportType"].ToString(), objZzbl["BARCODE"].ToString(), objZzbl["REPIDEA"].ToString(), objZzbl["SEEINFO"].ToString(), objZzbl["SERVGRP"].ToString(), objZzbl["TESTGROUP"].ToString(), objZzbl["BZRESULT"].ToString());
@@ -631,25 +638,31 @@ namespace AppInterFace
             }
 
             System.IO.FileStream FileStream = new System.IO.FileStream(path, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite);
-            System.Net.HttpWebRequest myHttpWebRequest = System.Net.WebRequest.Create(strurl + writeback.ImgagesUrl) as System.Net.HttpWebRequest;
-            System.Net.HttpWebResponse myHttpWebResponse = myHttpWebRequest.GetResponse() as System.Net.HttpWebResponse;
-            //取得远程文件流
-            System.IO.Stream myStream = myHttpWebResponse.GetResponseStream();
-            byte[] btArry = new byte[1024];
-            int contentSize = 0;//文件的大小
-                                //读取远程文件  
-            int size = myStream.Read(btArry, 0, btArry.Length);
-            while (size > 0)
+            try
             {
-                contentSize += size;
-                FileStream.Write(btArry, 0, size);
-                size = myStream.Read(btArry, 0, btArry.Length);
+                System.Net.HttpWebRequest myHttpWebRequest = System.Net.WebRequest.Create(strurl + writeback.ImgagesUrl) as System.Net.HttpWebRequest;
+                System.Net.HttpWebResponse myHttpWebResponse = myHttpWebRequest.GetResponse() as System.Net.HttpWebResponse;
+                //取得远程文件流
+                System.IO.Stream myStream = myHttpWebResponse.GetResponseStream();
+                byte[] btArry = new byte[1024];
+                int contentSize = 0;//文件的大小
+                                    //读取远程文件  
+                int size = myStream.Read(btArry, 0, btArry.Length);
+                while (size > 0)
+                {
+                    contentSize += size;
+                    FileStream.Write(btArry, 0, size);
+                    size = myStream.Read(btArry, 0, btArry.Length);
+                }
+                myStream.Close();
+                myHttpWebResponse.Close();
             }
-            //关闭输出流  
-            FileStream.Close();
-            FileStream.Dispose();
-            myStream.Close();
-            myHttpWebResponse.Close();
+            finally
+            {
+                //关闭输出流  
+                FileStream.Close();
+                FileStream.Dispose();
+            }
             return @"REPORTS/" + writeback.ReportType + "/" + writeback.Id + "_" + writeback.AdiconBarcode+".pdf";
         }
 

@@ -31,7 +31,7 @@ namespace AppInterFace
                 Dictionary<string, string> obj = new Dictionary<string, string>();
 
                 string reschar = res["data"];
-                reschar = reschar.Replace(" ", "");
+                reschar = reschar.Trim();
                 obj.Add("czyid", res["czyid"]);
                 obj.Add("czyksid", res["czyksid"]);
               
@@ -208,7 +208,8 @@ namespace AppInterFace
             {
                 dbll.bRzexcption.WriteExcption("BZ_IO_SolnonoWrite", ex, null);
                 string ErrMsg = ex.Message.ToString();
-
+                jObjstate.Add("message", ErrMsg);
+                jObjstate.Add("statusCode", statusCode);
             }
             return Newtonsoft.Json.JsonConvert.SerializeObject(jObjstate);
         }
@@ -230,7 +231,7 @@ namespace AppInterFace
                 Dictionary<string, string> obj = new Dictionary<string, string>();
 
                 string reschar = res["data"];
-                reschar = reschar.Replace(" ", "");
+                reschar = reschar.Trim();
                 obj.Add("czyid", res["czyid"]);
                 obj.Add("czyksid", res["czyksid"]);
 
@@ -316,7 +317,8 @@ namespace AppInterFace
             {
                 dbll.bRzexcption.WriteExcption("BZ_IO_SolnonoWrite", ex, null);
                 string ErrMsg = ex.Message.ToString();
-
+                jObjstate.Add("message", ErrMsg);
+                jObjstate.Add("statusCode", statusCode);
             }
             return Newtonsoft.Json.JsonConvert.SerializeObject(jObjstate);
         }

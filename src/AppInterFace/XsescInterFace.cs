@@ -210,6 +210,7 @@ namespace AppInterFace
             }
             catch (Exception)
             {
+                throw;
             }
             return ioSetting;
         }

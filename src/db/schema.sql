@@ -1953,10 +1953,10 @@ CREATE OR REPLACE PROCEDURE proc_fyjk_szzcdata(IN p_mode varchar(20), IN p_yhid 
 BEGIN
     IF p_mode = 'gaxx' THEN
         SELECT ycfid AS gaid, grid, yhid, '女' AS xb, csrq, IF(ckdj = 1, '产妇', '孕妇') AS tsrq, mcyj, ckdj_fmrq AS fmrq, lxdh, 'sj_ycf_jbzl' AS gadyb
-        FROM sj_ycf_jbzl WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND ja = 0 AND csrq IS NOT NULL
+        FROM sj_ycf_jbzl WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND ja = 0
         UNION ALL
         SELECT etid, etid, yhid, xb, cssj, '儿童', NULL, NULL, NULL, 'sj_ycf_ck_xsedj'
-        FROM sj_ycf_ck_xsedj WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0 AND cssj IS NOT NULL;
+        FROM sj_ycf_ck_xsedj WHERE yhid = p_yhid AND dwid = p_dwid AND zt = 0;
     ELSEIF p_mode = 'params' THEN
         SELECT gw.ycfid AS gaid, 'zd' AS code, ys.gwys AS value, '' AS unit
         FROM sj_ycf_gwycf gw INNER JOIN sj_ycf_gwycf_gwys ys ON ys.yhid = gw.yhid AND ys.gwycfid = gw.gwycfid

@@ -1,5 +1,5 @@
 // RemoteStandIn: a stand-in for the remote systems the back end calls but that can't be had here
-// (hospital HIS/LIS/PACS interfaces, SMS gateway, WeChat push, MedicalApply service,
+// (hospital HIS/LIS/PACS interfaces, SMS gateway, WeChat push,
 // chronic-disease Solnono/Galberel API, picture and report downloads). Test and development use only.
 //
 //   mono RemoteStandIn.exe <port> <data.json> <log file> [files dir]
@@ -23,11 +23,12 @@
 //   POST /his/LISBARCODE      BZ_IO_BARCODECREATE: needs sqdh; data = {barcode:"BC"+sqdh, sqdh, xm, itemCount}
 //   POST /his/LISBARDELETE    BZ_IO_BARCODEDELETE: needs barcode; message says deleted (and whether this run made it)
 //   POST /his/HISOther        otherInterfaceTrigger: jzjlList -> data = {count, jzids}
-//   POST /his/Other           otheTrigger (jzjlList, as above) and BZ_IO_hydkd (no jzjlList): data = posted fields + orderNo
+//   POST /his/Other           otheTrigger (jzjlList, as above) and BZ_IO_hydkd (no jzjlList): data = posted fields + orderNo;
+//                             BZ_IO_hydkdYh (JSON body object): data = body + applyNo
 //   POST /his/WxMsgPush       Bz_WeChateMessageSend: needs openid and code; data = {msgid, openid, code}
 //   POST /his/gsm             GmsInterFace SMS gateway (JSON, as GmsInterFace parses it):
-//                             {returnstatus:"Success"|"Faild", message, remainpoint, taskID, successCounts}
-//   POST /api/Values/MedicalApply                BZ_IO_hydkdYh (JSON body object): data = body + applyNo
+//                             {returnstatus:"Success"|"Faild", message, remainpoint, taskID, successCounts}; a refusal
+//                             has no taskID and successCounts; no mobile at all: an empty body
 //   POST /api/Solnono/<name>, /api/Galberel/<name> SolnonoInterFace (base URL -> http://127.0.0.1:<port>): records kept per
 //        posted ywlb; *Save*/*SaveCallBack save (key: id|sjid|<ywlb>id, else a new id), *Delete remove, others search
 //   GET  /files/<name>        file from [files dir] if there, else generated: *.pdf a one-page PDF, anything else a PNG
@@ -148,8 +149,6 @@ namespace RemoteStandIn
             if (first == "his" && seg.Length == 2) return His(seg[1].ToLowerInvariant(), q);
             if (first == "api" && seg.Length == 3)
             {
-                if (seg[1].Equals("Values", StringComparison.OrdinalIgnoreCase) && seg[2].Equals("MedicalApply", StringComparison.OrdinalIgnoreCase))
-                    return MedicalApply(q);
                 if (seg[1].Equals("Solnono", StringComparison.OrdinalIgnoreCase) || seg[1].Equals("Galberel", StringComparison.OrdinalIgnoreCase))
                     return Solnono(seg[1], seg[2], q);
             }
@@ -161,11 +160,11 @@ namespace RemoteStandIn
             return Reply("200", "RemoteStandIn", new JArray(
                 "/his/HISPatien", "/his/HISCreatPatien", "/his/HISDepartment", "/his/HISDoctor", "/his/HISPriceList",
                 "/his/HisResultLoad", "/his/LISDATALOAD", "/his/LISBARCODE", "/his/LISBARDELETE", "/his/HISOther", "/his/Other",
-                "/his/WxMsgPush", "/his/gsm", "/api/Values/MedicalApply", "/api/Solnono/<name>", "/api/Galberel/<name>", "/files/<name>"));
+                "/his/WxMsgPush", "/his/gsm", "/api/Solnono/<name>", "/api/Galberel/<name>", "/files/<name>"));
         }
 
         // ---------------------------------------------------------------- HIS / LIS / PACS, WeChat, SMS
-        static JToken His(string prop, Req q)
+        static object His(string prop, Req q)
         {
             switch (prop)
             {
@@ -234,6 +233,7 @@ namespace RemoteStandIn
                 case "hisother":
                 case "other":
                 {
+                    if (prop == "other" && q.Json is JObject) return MedicalApply(q);
                     if (q.P.ContainsKey("jzjlList"))
                     {
                         JArray list;
@@ -280,13 +280,14 @@ namespace RemoteStandIn
             return true;
         }
 
-        static JObject Sms(Req q)
+        static object Sms(Req q)
         {
-            Func<string, int, JObject> answer = (msg, ok) => new JObject
+            Func<string, int, JObject> answer = (msg, ok) => ok > 0 ? new JObject
             {
-                ["returnstatus"] = ok > 0 ? "Success" : "Faild", ["message"] = msg,
-                ["remainpoint"] = SmsBalance.ToString(), ["taskID"] = ok > 0 ? (++Counter).ToString() : "0", ["successCounts"] = ok.ToString()
-            };
+                ["returnstatus"] = "Success", ["message"] = msg,
+                ["remainpoint"] = SmsBalance.ToString(), ["taskID"] = (++Counter).ToString(), ["successCounts"] = ok.ToString()
+            } : new JObject { ["returnstatus"] = "Faild", ["message"] = msg, ["remainpoint"] = SmsBalance.ToString() };
+            if (q["mobile"] == "") return Tuple.Create("text/plain; charset=utf-8", new byte[0]);
             if (q["action"] != "send") return answer("action must be send", 0);
             if (q["content"] == "") return answer("content is empty", 0);
             string[] mobiles = q["mobile"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);

@@ -128,10 +128,16 @@ namespace AppInterFace.Tests
             // sent again with a new write-back: only the write-back is finished
             itemA["keyValue"] = "KV2" + a;
             itemA["backid"] = "BK2" + a;
-            PostDischarges(itemA);
+            Assert.Equal("200", (string)JObject.Parse(PostDischarges(itemA))["statusCode"]);
             Assert.Single(bSjycfjbzl.GetModelFilter("Y01", " and sfz_hm='" + itemA["idCard"] + "'"));
             Assert.Single(bSjycfckrydj.GetModelFilter("Y01", " and daid='" + jbzl.ycfid + "'"));
             Assert.True(bSjhiswriteback.GetModel("Y01", "BK2" + a).GetState);
+
+            // a batch that fails part way is not answered as a success
+            string c = NewId();
+            JObject noDelivery = Discharge(NewId(), "1101011993" + c.Substring(0, 8), fmsj);
+            noDelivery["fmsj"] = "";
+            Assert.Equal("400", (string)JObject.Parse(PostDischarges(Discharge(c, "1101011992" + c.Substring(0, 8), fmsj), noDelivery))["statusCode"]);
         }
 
         [Fact]
@@ -147,13 +153,14 @@ namespace AppInterFace.Tests
 
             Assert.Equal("200", (string)JObject.Parse(PostDischarges(Discharge(id, archive.sfz_hm, fmsj)))["statusCode"]);
 
-            Assert.True(bSjycfjbzl.GetModel("Y01", archive.ycfid).ckdj);
+            sj_ycf_jbzl jbzl = bSjycfjbzl.GetModel("Y01", archive.ycfid);
+            Assert.True(jbzl.ckdj && jbzl.gwycf && !jbzl.ycfsw);
             sj_ycf_gwycf gwycf = bSjycfgwycf.GetModel("Y01", "GWC" + id);
             Assert.Equal(new[] { "red", "高风险" }, new[] { gwycf.topcolor, gwycf.gwjb });
             Assert.Equal(2, bSjycfgwycfgwys.GetModelFilter("Y01", " and gwycfid='GWC" + id + "'").Count);
             List<sj_fybj_yytz> yytz = bSjfybjyytz.GetModelFilter("Y01", " and daid='" + archive.ycfid + "' order by yyrq");
             Assert.Equal(new[] { "产后42天检查", "产筛产诊随访" }, yytz.Select(y => y.yyfl));
-            Assert.Equal(fmsj.AddMonths(3), yytz[1].yyrq);
+            Assert.Equal(fmsj.AddDays(180), yytz[1].yyrq);
         }
 
         [Fact]
@@ -261,6 +268,7 @@ namespace AppInterFace.Tests
             DateTime today = DateTime.Today;
             bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YA" + id, grid = "GA" + id, csrq = today.AddYears(-36), mcyj = today.AddDays(-140), dwid = dwid, zt = 0 });
             bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YB" + id, grid = "GB" + id, csrq = today.AddYears(-25), ckdj = true, ckdj_fmrq = today.AddDays(-50), dwid = dwid, zt = 0 });
+            bSjycfjbzl.Add(new sj_ycf_jbzl { yhid = "Y01", ycfid = "YN" + id, grid = "GN" + id, mcyj = today.AddDays(-100), dwid = dwid, zt = 0 }); // no birth date: not tagged
             bSjycfgwycf.Add(new sj_ycf_gwycf { yhid = "Y01", gwycfid = "GC" + id, ycfid = "YB" + id, dwid = dwid, zt = 0 });
             bSjycfgwycfgwys.Add(new sj_ycf_gwycf_gwys { yhid = "Y01", gwycfysid = "GS" + id, gwycfid = "GC" + id, gwys = "妊娠期糖尿病", zt = 0 });
             bSjycfckxsedj.Add(new sj_ycf_ck_xsedj { yhid = "Y01", etid = "EA" + id, xb = "男", cssj = today.AddMonths(-38), dwid = dwid, zt = 0 });
@@ -277,10 +285,11 @@ namespace AppInterFace.Tests
             Assert.Equal("男童", tags("EA" + id).Single().mc);
             Assert.Equal(today.AddMonths(-8).AddYears(12), tags("EB" + id).Single(t => t.mc == "婴儿").exptime);
             Assert.NotNull(bSjgaxxprops.GetModel("Y01", "GB" + id));
+            Assert.Empty(tags("YN" + id));
         }
 
         [Fact]
-        public void Hydkd_OrdersAtTheHis_AndTheMedicalApplyUrl_NotWhenUnconfigured()
+        public void Hydkd_BothOrderAtTheConfiguredHisAddress_NotWhenUnconfigured()
         {
             int from = TestWeb.LogLines();
             string msg;
@@ -290,14 +299,14 @@ namespace AppInterFace.Tests
 
             Assert.Equal(new[] { "200", "开单成功", "陈静" }, new[] { order["statusCode"], order["message"], order["data"]["xm"] }.Select(t => (string)t));
             Assert.StartsWith("KD", (string)order["data"]["orderNo"]);
-            Assert.Equal("婚检套餐", (string)TestWeb.Received("/his/Other", from).Single()["form"]["items"]);
+            Assert.Equal("婚检套餐", (string)TestWeb.Received("/his/Other", from).First()["form"]["items"]);
             Assert.StartsWith("MA", (string)apply["data"]["applyNo"]);
-            Assert.Equal("孕检套餐", (string)TestWeb.Received("/api/Values/MedicalApply", from).Single()["json"]["items"][0]);
+            Assert.Equal("孕检套餐", (string)TestWeb.Received("/his/Other", from).Last()["json"]["items"][0]);
 
             JObject none = JObject.Parse(BzInterFace.BZ_IO_hydkd(NotConfigured(), new Dictionary<string, string> { { "xm", "陈静" } }, out msg));
             Assert.Equal("没有找到对应的接口信息", (string)none["message"]);
             Assert.Equal("{}", BzInterFace.BZ_IO_hydkdYh(NotConfigured(), new JObject { ["xm"] = "陈静" }, out msg));
-            Assert.Single(TestWeb.Received("/api/Values/MedicalApply", from));
+            Assert.Equal(2, TestWeb.Received("/his/Other", from).Count);
         }
 
         [Fact]

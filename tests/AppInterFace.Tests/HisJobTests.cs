@@ -192,8 +192,11 @@ namespace AppInterFace.Tests
                 Lis(id, reg, "L2" + id, "尿常规", "尿蛋白", "PRO", "阴性", "", "尿糖", "GLU", "阴性", ""),
                 Lis(id, "RGX" + id, "L9", "血常规", "白细胞", "WBC", "5", "")
             });
-            AutoWrite("BZ_IO_LisAutoWrite", "PACS", new[] { Pacs(id, "X" + id, new { FileType = "base64", File = Convert.ToBase64String(new byte[] { 137, 80, 78, 71 }) },
-                new { FileType = "二进制", File = "PNG-bytes" }, new { FileType = "http", File = StandIn + "/files/X" + id + ".png" }) });
+            object[] pacs = { Pacs(id, "X" + id, new { FileType = "base64", File = Convert.ToBase64String(new byte[] { 137, 80, 78, 71 }) },
+                new { FileType = "二进制", File = "\u0089PNG" }, new { FileType = "http", File = StandIn + "/files/X" + id + ".png" }) };
+            AutoWrite("BZ_IO_LisAutoWrite", "PACS", pacs);
+            WaitFor(() => bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 3);
+            AutoWrite("BZ_IO_LisAutoWrite", "PACS", pacs); // sent again: the images are updated, not added
             AutoWrite("BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) });
 
             WaitFor(() => bSjhiswriteback.GetModelFilter("Y01", " and sjid like '%" + id + "%' and (GetState=1 or zt=1)").Count == 5);
@@ -203,6 +206,7 @@ namespace AppInterFace.Tests
             Dictionary<string, sj_fybj_yzjl> orders = bSjfybjyzjl.GetModelFilter("Y01", visit).ToDictionary(o => o.yzmc);
             Assert.Equal(new[] { "化验", "化验", "影像", "处方" }, new[] { "血常规", "尿常规", "产科B超", "处方单CFC" + id }.Select(m => orders[m].yzfl));
             Assert.Equal("SQL1" + id, orders["血常规"].yzdh);
+            Assert.Equal(new[] { 1, 2 }, new[] { orders["血常规"].xh, orders["尿常规"].xh });
             Dictionary<string, sj_fybj_yzjl_hyjc> sheets = bSjfybjyzjlhyjc.GetModelFilter("Y01", visit).ToDictionary(h => h.yzid);
             Assert.Equal("异常", sheets[orders["血常规"].yzid].hyjg);
             Assert.Equal("未见异常", sheets[orders["尿常规"].yzid].hyjg);
@@ -214,10 +218,12 @@ namespace AppInterFace.Tests
             Assert.Equal("X" + id, imaging.yzid);
             Assert.Equal("宫内妊娠", imaging.yxjl);
             Assert.Equal("R02", imaging.zxysid);
+            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_yxjc_yx where jzid='JZ" + id + "'")) == 3);
             List<sj_fybj_yzjl_yxjc_yx> images = bSjfybjyzjlyxjcyx.GetModelFilter("Y01", visit);
             Assert.Equal(3, images.Count);
             Assert.All(images, i => Assert.True(i.img.StartsWith("Photo/PACS/") && System.IO.File.Exists(System.IO.Path.Combine(TestWeb.Root, i.img)), i.img));
-            Assert.Single(TestWeb.Received("/files/X" + id + ".png", from));
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(System.IO.Path.Combine(TestWeb.Root, images.Single(i => i.yxlx == "二进制").img)));
+            Assert.Equal(2, TestWeb.Received("/files/X" + id + ".png", from).Count);
 
             sj_fybj_yzjl_cfd prescription = bSjfybjyzjlcfd.GetModelFilter("Y01", visit).Single();
             Assert.Equal("CFC" + id, prescription.cfdh);
@@ -229,23 +235,41 @@ namespace AppInterFace.Tests
         [Fact]
         public void SolnonoLisAutoWrite_WritesResultsOfABusinessRecord_AndSyncsTheLabItemsIntoIt()
         {
-            string id = NewId(), reg = "RG" + id;
+            string id = NewId(), reg = "RG" + id, id2 = NewId();
             Visit(id, "DA" + id);
+            Visit(id2, "DA" + id); // a second visit of the woman, without an order
             bSjfybjyzjl.Add(new sj_fybj_yzjl { yhid = "Y01", yzid = "YZ" + id, jzid = "JZ" + id, yzmc = "孕前检查", dwid = "D01", zt = 0 });
             bSjhjyybsxwv.Add(new sj_solnono_bsxwv { yhid = "Y01", sjid = "BS" + id, daid = "DA" + id, zt = 0 });
             Notice("LIS" + reg + "L1" + id);
             string[] record = { "dyb", "sj_solnono_bsxwv", "dybid", "BS" + id };
 
             AutoWrite("Solnono_BZ_IO_LisAutoWrite", "LIS", new[] { Lis(id, reg, "L1" + id, "孕前免疫", "血红蛋白", "HGB", "118", "", "白细胞", "WBC", "6.5", "", "乙肝表面抗原", "HBsAg", "阳性", "") }, record);
-            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PACS", new[] { Pacs(id, "X" + id, new { FileType = "http", File = StandIn + "/files/S" + id + ".png" }) }, record);
+            object[] pacs = { Pacs(id, "X" + id, new { FileType = "http", File = StandIn + "/files/S" + id + ".png" }, new { FileType = "二进制", File = "\u0089PNG" }), Pacs(id2, "X" + id2) };
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PACS", pacs, record);
             AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) }, record);
 
             WaitFor(() => JDBGeneral.DbHelper.GetSingle("select sjid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_solnono_bsxwv where sjid='BS" + id + "' and xhdb=118 and bxb=6.5 and ygbmky_jg='阳性'") != null);
             Assert.True(bSjhiswriteback.GetModel("Y01", "LIS" + reg + "L1" + id).GetState);
             Assert.Equal("YZ" + id, bSjfybjyzjlhyjc.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Single().yzid);
-            WaitFor(() => bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 1
+            WaitFor(() => bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 2
                 && bSjfybjyzjlcfdmx.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Count == 2);
             Assert.Equal("宫内妊娠", bSjfybjyzjlyxjc.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Single().yxjl);
+            Assert.Equal("", bSjfybjyzjlyxjc.GetModelFilter("Y01", " and jzid='JZ" + id2 + "'").Single().yzid);
+            Assert.Equal("YZ" + id, bSjfybjyzjlcfd.GetModelFilter("Y01", " and jzid='JZ" + id + "'").Single().yzid);
+
+            // images sent again are updated, not added; a binary one keeps its bytes
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PACS", pacs, record);
+            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_yxjc_yx where jzid='JZ" + id + "'")) == 2);
+            List<sj_fybj_yzjl_yxjc_yx> images = bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'");
+            Assert.Equal(2, images.Count);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(System.IO.Path.Combine(TestWeb.Root, images.Single(i => i.yxlx == "二进制").img)));
+
+            // a visit without an order after one with it, a result without a visit last, a value that is not a plain number:
+            // each result keeps to its own visit, and the last visit's items are still synced into the record
+            AutoWrite("Solnono_BZ_IO_LisAutoWrite", "LIS", new[] { Lis(id, reg, "L1" + id, "孕前免疫", "血红蛋白", "HGB", "118", ""),
+                Lis(id2, "RG" + id2, "L2" + id2, "孕前免疫", "白细胞", "WBC", "<4", "", "血红蛋白", "HGB", "120", ""), Lis(id, "RGX" + id, "L3", "孕前免疫") }, record);
+            WaitFor(() => JDBGeneral.DbHelper.GetSingle("select sjid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_solnono_bsxwv where sjid='BS" + id + "' and xhdb=120") != null);
+            Assert.Equal("", bSjfybjyzjlhyjc.GetModelFilter("Y01", " and jzid='JZ" + id2 + "'").Single().yzid);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace AppInterFace.Tests
     public class ScreeningJobTests
     {
         [Fact]
-        public void LascAutoWrite_SavesHpvTctPathology_DownloadsEachReport_AndRefusesAFutureHpv()
+        public void LascAutoWrite_SavesHpvTctPathology_DownloadsEachReport_AndRefusesFutureResults()
         {
             string id = NewId(), dj = "DJ" + id, djFuture = "DF" + id;
             string[] types = { "HPV", "TCT", "组织病理" };
@@ -24,9 +24,9 @@ namespace AppInterFace.Tests
                 bSjlascscdj.Add(new sj_lasc_scdj { yhid = "Y01", djid = d, lasc_gja = true, lasc_process = "", lasc_scdwid = "D01", lasc_scdwmc = "测试妇幼保健院", dwid = "D01" });
             }
             var items = new JArray();
-            for (int i = 0; i <= types.Length; i++)
+            for (int i = 0; i < 2 * types.Length; i++) // 3-5 future-dated: 组织病理, TCT, HPV
             {
-                string d = i < types.Length ? dj : djFuture, type = i < types.Length ? types[i] : "HPV", bc = "BC" + id + i;
+                string d = i < types.Length ? dj : djFuture, type = types[i < types.Length ? i : 2 * types.Length - 1 - i], bc = "BC" + id + i;
                 bSjlascwriteback.Add(new sj_lasc_writeback { yhid = "Y01", sjid = "WB" + id + i, Id = d, ReportType = type, AdiconBarcode = bc, GetImages = i < types.Length, ImgagesUrl = "rep" + id + i + ".pdf" });
                 bSjlascgjabbjl.Add(new sj_lasc_gja_bbjl { yhid = "Y01", djid = d, bblx = type, bbbh = bc });
                 items.Add(JObject.FromObject(new
@@ -45,6 +45,7 @@ namespace AppInterFace.Tests
             Func<string> newLog = () => File.Exists(log) ? File.ReadAllText(log).Substring(logStart) : "";
             WaitFor(() => newLog().Contains("HPV写入异常:检查日期不能大于当前日期"));
             Assert.Contains("组织病理写入完成", newLog());
+            Assert.Contains("宫颈细胞写入异常信息：报告日期不能大于当前日期", newLog());
             sj_lasc_gja_hpv hpv = bSjlascgjahpv.GetModel("Y01", dj);
             Assert.Equal(new[] { "阳性", "HPV亚型", "16", "D01", "R01" }, new[] { hpv.hpv_jg, hpv.hpv_lx, hpv.hpv_fx, hpv.jcdwid, hpv.jcr });
             sj_lasc_gja_gjxb gjxb = bSjlascgjagjxb.GetModel("Y01", dj);
@@ -53,7 +54,7 @@ namespace AppInterFace.Tests
             Assert.Equal("结果组织病理", bSjlascgjazdjl.GetModel("Y01", dj).zdjl);
             Assert.Equal("[HPV检查][宫颈细胞检查][组织病理]", bSjlascscdj.GetModel("Y01", dj).lasc_process);
             Assert.Equal("意见TCT", bSjlascgjabbjl.GetModel("Y01", dj, "TCT", "BC" + id + 1).repidea);
-            Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(0, 4).Select(i => bSjlascwriteback.GetModel("Y01", "WB" + id + i).GetStatus));
+            Assert.Equal(new[] { true, true, true, false, false, false }, Enumerable.Range(0, 6).Select(i => bSjlascwriteback.GetModel("Y01", "WB" + id + i).GetStatus));
             // each report writes back as a file under REPORTS/ and a picture row; three downloads in a row (Mono keeps two connections a host)
             string[] tables = { "sj_lasc_gja_hpv", "sj_lasc_gja_gjxb", "sj_lasc_gja_blzd" };
             for (int i = 0; i < types.Length; i++)
@@ -63,7 +64,7 @@ namespace AppInterFace.Tests
                 Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, url)));
                 Assert.Single(TestWeb.Received("/files/rep" + id + i + ".pdf", from));
             }
-            // the future-dated HPV is not saved
+            // the future-dated results are not saved, and their write-backs stay unmarked (above)
             Assert.Null(bSjlascgjahpv.GetModel("Y01", djFuture));
             Assert.Equal("", bSjlascscdj.GetModel("Y01", djFuture).lasc_process);
         }
@@ -73,7 +74,7 @@ namespace AppInterFace.Tests
         {
             string id = NewId();
             Func<string, string, string, JObject> mx = (xmmc, ywsx, result) => new JObject { ["xmmc"] = xmmc, ["ywsx"] = ywsx, ["result"] = result };
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 5; i++)
             {
                 bSjfybjsqd.Add(new sj_fybj_sqd { yhid = "Y01", sqdh = "SQ" + id + i, dybid = "DY" + id + i, dwid = "D01", zt = 0 });
                 // Ga: key SOLNONO + sqdh + last 4 of tmh; Qa finds the form by tmh: key SOLNONO + tmh + last 4 of sqdh
@@ -87,6 +88,7 @@ namespace AppInterFace.Tests
             }
             bSjhjyybsxwn.Add(new sj_solnono_bsxwn { yhid = "Y01", sjid = "DY" + id + 1 });
             bSjhjyybsxwv.Add(new sj_solnono_bsxwv { yhid = "Y01", sjid = "DY" + id + 3 });
+            bSjhjyybsxwv.Add(new sj_solnono_bsxwv { yhid = "Y01", sjid = "DY" + id + 4 });
             JArray lasc = new JArray(mx("清洁度", "QJD", "II度"), mx("滴虫", "DC", "阴性"), mx("HPV", "HPV16", "阳性"));
             JArray pre = new JArray(mx("HIV", "HIV", "-"), mx("乙肝表面抗原", "HBsAg", "+"), mx("梅毒", "TP-Ab", "阴性"), mx("谷丙", "ALT", "52"));
             var ga = new JObject
@@ -100,6 +102,7 @@ namespace AppInterFace.Tests
             {
                 ["statusCode"] = "200",
                 ["data"] = new JArray(
+                    new JObject { ["sqdlx"] = "孕前优生女", ["tmh"] = "SQ" + id + 4, ["sqdh"] = "AX004", ["listmx"] = new JArray(mx("谷丙", "ALT", "<5")) }, // not a plain number
                     new JObject { ["sqdlx"] = "初筛", ["tmh"] = "SQ" + id + 2, ["sqdh"] = "AX002", ["listmx"] = lasc },
                     new JObject { ["sqdlx"] = "孕前优生女", ["tmh"] = "SQ" + id + 3, ["sqdh"] = "AX003", ["listmx"] = pre })
             };
@@ -120,6 +123,7 @@ namespace AppInterFace.Tests
             sj_solnono_bsxwv v = bSjhjyybsxwv.GetModel("Y01", "DY" + id + 3);
             Assert.Equal(new[] { "阴性", "阳性", "阴性" }, new[] { v.hivsc, v.hbsag, v.mdscjg });
             Assert.Equal(52m, v.gbzam);
+            Assert.Equal("<5", bSjhjyybsxwv.GetModel("Y01", "DY" + id + 4).zam_yc);
             Assert.All(bSjhiswriteback.GetModelFilter("Y01", " and sjid like 'SOLNONOSQ" + id + "%'"), w => Assert.True(w.GetState));
         }
 
@@ -128,7 +132,7 @@ namespace AppInterFace.Tests
         {
             string id = NewId();
             var list = new JArray();
-            string[] mobiles = { "13800000011", "13800000012", "123" };
+            string[] mobiles = { "13800000011", "", "123", "13800000012" }; // "": the gateway answers nothing; "123": a refusal without taskID
             for (int i = 0; i < mobiles.Length; i++)
             {
                 bSjfybjyytz.Add(new sj_fybj_yytz { yhid = "Y01", yyid = "YY" + id + i, send = false, dwid = "D01", zt = 0 });
@@ -143,10 +147,10 @@ namespace AppInterFace.Tests
             TestWeb.Call("GmsSend", null, TestWeb.Form("yhid", "Y01", "dwid", "DX" + id, "gmsList", list.ToString()));
 
             List<JObject> sent = TestWeb.Received("/his/gsm", from);
-            Assert.Equal(new[] { "13800000011", "13800000012", "123", "13900000009" }, sent.Select(s => (string)s["form"]["mobile"]));
+            Assert.Equal(new[] { "13800000011", "", "123", "13800000012", "13900000009" }, sent.Select(s => (string)s["form"]["mobile"]));
             Assert.Equal("预约提醒0【示例平台】", (string)sent[0]["form"]["content"]);
-            Assert.Equal("测试妇幼保健院接口停止超过三天,请及时进行排查【示例平台】", (string)sent[3]["form"]["content"]);
-            Assert.Equal(new[] { true, true, false }, Enumerable.Range(0, 3).Select(i => bSjfybjyytz.GetModel("Y01", "YY" + id + i).send));
+            Assert.Equal("测试妇幼保健院接口停止超过三天,请及时进行排查【示例平台】", (string)sent[4]["form"]["content"]);
+            Assert.Equal(new[] { true, false, false, true }, Enumerable.Range(0, 4).Select(i => bSjfybjyytz.GetModel("Y01", "YY" + id + i).send));
             rz_excption rz = bRzexcption.GetModelFilter("Y01", " and dwid='DX" + id + "'").Single();
             Assert.Equal("GmsSend", rz.method);
             Assert.Contains("没有找到短信接口地址", rz.exmsg);
@@ -155,7 +159,7 @@ namespace AppInterFace.Tests
         [Fact]
         public void SolnonoAndBranebexWrite_ForwardEachPairToItsPath_AndReturnTheAnswer()
         {
-            string xm = "王" + NewId();
+            string xm = "王 " + NewId(); // spaces in values are kept
             int from = TestWeb.LogLines();
             Func<string, string, string, JObject> call = (method, ywlb, czfs) => JObject.Parse(TestWeb.Call(method, null,
                 TestWeb.Form("czyid", "R01", "czyksid", "K01", "data", JsonConvert.SerializeObject(new { ywlb, czfs, xm }))));
