@@ -270,6 +270,7 @@ namespace AppInterFace.Tests
                 Lis(id2, "RG" + id2, "L2" + id2, "孕前免疫", "白细胞", "WBC", "<4", "", "血红蛋白", "HGB", "120", ""), Lis(id, "RGX" + id, "L3", "孕前免疫") }, record);
             WaitFor(() => JDBGeneral.DbHelper.GetSingle("select sjid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_solnono_bsxwv where sjid='BS" + id + "' and xhdb=120") != null);
             Assert.Equal("", bSjfybjyzjlhyjc.GetModelFilter("Y01", " and jzid='JZ" + id2 + "'").Single().yzid);
+            Assert.Equal(1, Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_hyjc where jzid='JZ" + id + "' and czlx='edit'")));
         }
 
         [Fact]
