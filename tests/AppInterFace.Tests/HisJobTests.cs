@@ -23,6 +23,14 @@ namespace AppInterFace.Tests
             bSjhiswriteback.Add(new sj_his_writeback { yhid = "Y01", sjid = sjid, dwid = "D01", zt = 0 });
         }
 
+        /// <summary>
+        /// Audit rows of a table written for the visit JZ + id
+        /// </summary>
+        private static int AuditRows(string table, string id, string more = "")
+        {
+            return Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo." + table + " where jzid='JZ" + id + "'" + more));
+        }
+
         private static object Lis(string id, string reg, string key, string items, params string[] mx)
         {
             // mx: name, code, result, evaluate, ...
@@ -200,7 +208,7 @@ namespace AppInterFace.Tests
             AutoWrite("BZ_IO_LisAutoWrite", "PRE", new[] { Pre(id, "C" + id) });
 
             WaitFor(() => bSjhiswriteback.GetModelFilter("Y01", " and sjid like '%" + id + "%' and (GetState=1 or zt=1)").Count == 5);
-            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl where jzid='JZ" + id + "'")) == 4);
+            WaitFor(() => AuditRows("rz_sj_fybj_yzjl", id) == 4);
             Assert.Equal(1, bSjhiswriteback.GetModel("Y01", "LISRGX" + id + "L9").zt);
             string visit = " and jzid='JZ" + id + "'";
             Dictionary<string, sj_fybj_yzjl> orders = bSjfybjyzjl.GetModelFilter("Y01", visit).ToDictionary(o => o.yzmc);
@@ -218,7 +226,7 @@ namespace AppInterFace.Tests
             Assert.Equal("X" + id, imaging.yzid);
             Assert.Equal("宫内妊娠", imaging.yxjl);
             Assert.Equal("R02", imaging.zxysid);
-            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_yxjc_yx where jzid='JZ" + id + "'")) == 3);
+            WaitFor(() => AuditRows("rz_sj_fybj_yzjl_yxjc_yx", id) == 3);
             List<sj_fybj_yzjl_yxjc_yx> images = bSjfybjyzjlyxjcyx.GetModelFilter("Y01", visit);
             Assert.Equal(3, images.Count);
             Assert.All(images, i => Assert.True(i.img.StartsWith("Photo/PACS/") && System.IO.File.Exists(System.IO.Path.Combine(TestWeb.Root, i.img)), i.img));
@@ -259,7 +267,7 @@ namespace AppInterFace.Tests
 
             // images sent again are updated, not added; a binary one keeps its bytes
             AutoWrite("Solnono_BZ_IO_LisAutoWrite", "PACS", pacs, record);
-            WaitFor(() => Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_yxjc_yx where jzid='JZ" + id + "'")) == 2);
+            WaitFor(() => AuditRows("rz_sj_fybj_yzjl_yxjc_yx", id) == 2);
             List<sj_fybj_yzjl_yxjc_yx> images = bSjfybjyzjlyxjcyx.GetModelFilter("Y01", " and jzid='JZ" + id + "'");
             Assert.Equal(2, images.Count);
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, System.IO.File.ReadAllBytes(System.IO.Path.Combine(TestWeb.Root, images.Single(i => i.yxlx == "二进制").img)));
@@ -270,7 +278,7 @@ namespace AppInterFace.Tests
                 Lis(id2, "RG" + id2, "L2" + id2, "孕前免疫", "白细胞", "WBC", "<4", "", "血红蛋白", "HGB", "120", ""), Lis(id, "RGX" + id, "L3", "孕前免疫") }, record);
             WaitFor(() => JDBGeneral.DbHelper.GetSingle("select sjid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_solnono_bsxwv where sjid='BS" + id + "' and xhdb=120") != null);
             Assert.Equal("", bSjfybjyzjlhyjc.GetModelFilter("Y01", " and jzid='JZ" + id2 + "'").Single().yzid);
-            Assert.Equal(1, Convert.ToInt32(JDBGeneral.DbHelper.GetSingle("select count(*) from " + JDBGeneral.DbHelper._FN + ".dbo.rz_sj_fybj_yzjl_hyjc where jzid='JZ" + id + "' and czlx='edit'")));
+            Assert.Equal(1, AuditRows("rz_sj_fybj_yzjl_hyjc", id, " and czlx='edit'"));
         }
 
         [Fact]
