@@ -38,7 +38,7 @@ namespace AppInterFace
                             {
                                 if (qaobj["sqdlx"].ToString().Contains("两癌") || qaobj["sqdlx"].ToString().Contains("初筛"))
                                 {
-                                    object dybid = JDBGeneral.DbHelper.GetSingle("select top 1 dybid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_sqd where sqdh='" + EscapeSqlValue(qaobj["tmh"].ToString()) + "' and zt=0 ");
+                                    object dybid = JDBGeneral.DbHelper.GetSingle("select top 1 dybid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_sqd where sqdh='" + EscapeSqlLiteral(qaobj["tmh"].ToString()) + "' and zt=0 ");
                                     if (dybid != null)
                                     {
                                         sj_lasc_gja_fkjc fkjc = bSjlascgjafkjc.GetModel(Czy.yhid, dybid.ToString());
@@ -81,7 +81,7 @@ namespace AppInterFace
                                 }
                                 else
                                 {
-                                    object dybid = JDBGeneral.DbHelper.GetSingle("select top 1 dybid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_sqd where sqdh='" + EscapeSqlValue(qaobj["tmh"].ToString()) + "' and zt=0 ");
+                                    object dybid = JDBGeneral.DbHelper.GetSingle("select top 1 dybid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_sqd where sqdh='" + EscapeSqlLiteral(qaobj["tmh"].ToString()) + "' and zt=0 ");
                                     if (dybid != null)
                                     {
                                         if (qaobj["sqdlx"].ToString().Contains("男"))
@@ -577,7 +577,7 @@ namespace AppInterFace
             {
                 try
                 {
-                    object _daid = JDBGeneral.DbHelper.GetSingle("select top 1 daid from " + JDBGeneral.DbHelper._FN + ".dbo." + EscapeSqlName(_dyb) + " where sjid='" + EscapeSqlValue(_dybid) + "' and zt=0");
+                    object _daid = JDBGeneral.DbHelper.GetSingle("select top 1 daid from " + JDBGeneral.DbHelper._FN + ".dbo." + EscapeSqlName(_dyb) + " where sjid='" + EscapeSqlLiteral(_dybid) + "' and zt=0");
                     if (_daid != null)
                     {
                         daid = _daid.ToString();
@@ -586,12 +586,12 @@ namespace AppInterFace
                     if (mode != null)
                     {
                         jzid = mode.jzid;
-                        object _yzid = JDBGeneral.DbHelper.GetSingle("select top 1 yzid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_yzjl  where jzid='" + EscapeSqlValue(mode.jzid) + "' and zt=0");
+                        object _yzid = JDBGeneral.DbHelper.GetSingle("select top 1 yzid from " + JDBGeneral.DbHelper._FN + ".dbo.sj_fybj_yzjl  where jzid='" + EscapeSqlLiteral(mode.jzid) + "' and zt=0");
                         yzid = _yzid != null ? _yzid.ToString() : String.Empty;
                         bool isAdd = true;
                         sj_fybj_yzjl_hyjc mode_hyjc = new sj_fybj_yzjl_hyjc();
                         
-                        List<sj_fybj_yzjl_hyjc> ht_hyjc = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlValue(yzid) + "' and jzid='" + EscapeSqlValue(mode.jzid) + "' and yhid='" + EscapeSqlValue(Czy.yhid) + "' and dwid='" + EscapeSqlValue(Czy.dwid) + "'");
+                        List<sj_fybj_yzjl_hyjc> ht_hyjc = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(yzid) + "' and jzid='" + EscapeSqlLiteral(mode.jzid) + "' and yhid='" + EscapeSqlLiteral(Czy.yhid) + "' and dwid='" + EscapeSqlLiteral(Czy.dwid) + "'");
                         if (ht_hyjc.Count > 0)
                         {
                             mode_hyjc = ht_hyjc[0];
@@ -610,7 +610,7 @@ namespace AppInterFace
                         }
                         mode_hyjc.jglx = "采集";
                         mode_hyjc.zxys = lisobj.Executor;
-                        List<dm_xtgl_dw_rydm> ht_czy = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlValue(Czy.dwid) + "' and xm='" + EscapeSqlValue(lisobj.Executor) + "'");
+                        List<dm_xtgl_dw_rydm> ht_czy = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(lisobj.Executor) + "'");
                         if (ht_czy.Count > 0)
                         {
                             mode_hyjc.zxysid = ht_czy[0].ryid;
@@ -621,7 +621,7 @@ namespace AppInterFace
                         }
                         mode_hyjc.zxsj = lisobj.executionTime;
                         mode_hyjc.shys = lisobj.Reviewer;
-                        ht_czy = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlValue(Czy.dwid) + "' and xm='" + EscapeSqlValue(lisobj.Reviewer) + "'");
+                        ht_czy = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(lisobj.Reviewer) + "'");
                         if (ht_czy.Count > 0)
                         {
                             mode_hyjc.shysid = ht_czy[0].ryid;
@@ -639,7 +639,7 @@ namespace AppInterFace
                         {
                             bool isAddmx = true;
                             sj_fybj_yzjl_hyjc_mx modemx = new sj_fybj_yzjl_hyjc_mx();
-                            List<sj_fybj_yzjl_hyjc_mx> htmx = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + EscapeSqlValue(mode_hyjc.hyid) + "' and jzid='" + EscapeSqlValue(mode.jzid) + "' and yzid='" + EscapeSqlValue(yzid) + "' and xmmc='" + EscapeSqlValue(mx.IndicatorName) + "'");
+                            List<sj_fybj_yzjl_hyjc_mx> htmx = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + EscapeSqlLiteral(mode_hyjc.hyid) + "' and jzid='" + EscapeSqlLiteral(mode.jzid) + "' and yzid='" + EscapeSqlLiteral(yzid) + "' and xmmc='" + EscapeSqlLiteral(mx.IndicatorName) + "'");
                             if (htmx.Count > 0)
                             {
                                 modemx = htmx[0];
@@ -725,11 +725,6 @@ namespace AppInterFace
             Yh_BZ_IO_LisAutoWrite("Lis", _dyb, _dybid, jzid, yzid, Czy);
         }
         #endregion
-
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         /// <summary>
         /// 化验数值结果，非数字结果(如"<0.5")不写数值

@@ -15,11 +15,6 @@ namespace AppInterFace
     //兼容版--BzInterFace
     public partial class BzInterFace
     {
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// 写入影像单 病理/细胞学结构化
         /// </summary>
@@ -68,12 +63,12 @@ namespace AppInterFace
                         }
                         m.jglx = "采集";
                         m.zxys = item.Inspector;
-                        List<dm_xtgl_dw_rydm> djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + SqlText(item.Inspector) + "'");
+                        List<dm_xtgl_dw_rydm> djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(item.Inspector) + "'");
                         if (djlst.Count > 0) m.zxysid = djlst[0].ryid;
                         else m.zxysid = item.Inspector;
                         m.zxsj = item.InspectionTime;
                         m.shys = item.Reviewer;
-                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + SqlText(item.Reviewer) + "'");
+                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(item.Reviewer) + "'");
                         if (djlst.Count > 0) m.shysid = djlst[0].ryid;
                         else m.shysid = item.Reviewer;
                         m.shsj = item.ReviewerTime;
@@ -98,7 +93,7 @@ namespace AppInterFace
                             bool _flagitems = true;
                             sj_fybj_yzjl_yxjc_yx imgitem = new sj_fybj_yzjl_yxjc_yx();
                             List<sj_fybj_yzjl_yxjc_yx> itemslst = dbll.bSjfybjyzjlyxjcyx.GetModelFilter(Czy.yhid,
-                                " and yxid='" + m.yxid + "' and jzid='" + jl.jzid + "' and yzid='" + yzid + "' and yxlx='" + SqlText(imgitems.FileType) + "'");
+                                " and yxid='" + m.yxid + "' and jzid='" + jl.jzid + "' and yzid='" + yzid + "' and yxlx='" + EscapeSqlLiteral(imgitems.FileType) + "'");
                             if (itemslst.Count > 0)
                             {
                                 imgitem = itemslst[0];
@@ -266,17 +261,17 @@ namespace AppInterFace
                         m.cfksmc = jl.jzksmc;
                         m.cfsj = item.PreTime;
                         m.cfys = item.PreDoctor;
-                        List<dm_xtgl_dw_rydm> djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + SqlText(item.PreDoctor) + "'");
+                        List<dm_xtgl_dw_rydm> djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(item.PreDoctor) + "'");
                         if (djlst.Count > 0) m.cfysid = djlst[0].ryid;
                         else m.cfysid = item.PreDoctor;
                         m.zs = string.IsNullOrEmpty(item.ChiefComplaint) ? jl.zssm : item.ChiefComplaint;
                         m.zd = string.IsNullOrEmpty(item.Diagnosis) ? jl.zdjl : item.Diagnosis;
                         m.fyys = item.DispensingPerson;
-                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + SqlText(item.DispensingPerson) + "'");
+                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(item.DispensingPerson) + "'");
                         if (djlst.Count > 0) m.fyysid = djlst[0].ryid;
                         else m.fyysid = item.DispensingPerson;
                         m.shys = item.Reviewer;
-                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + SqlText(item.Reviewer) + "'");
+                        djlst = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(item.Reviewer) + "'");
                         if (djlst.Count > 0) m.shysid = djlst[0].ryid;
                         else m.shysid = item.Reviewer;
                         m.bzsm = item.Supplement;
@@ -294,7 +289,7 @@ namespace AppInterFace
                             bool _flagitems = true;
                             sj_fybj_yzjl_cfd_mx mxitem = new sj_fybj_yzjl_cfd_mx();
                             List<sj_fybj_yzjl_cfd_mx> itemslst = dbll.bSjfybjyzjlcfdmx.GetModelFilter(Czy.yhid,
-                                " and cfid='" + m.cfid + "' and jzid='" + jl.jzid + "' and yzid='" + yzid + "' and ypmc='" + SqlText(itemmx.MedicineName) + "'");
+                                " and cfid='" + m.cfid + "' and jzid='" + jl.jzid + "' and yzid='" + yzid + "' and ypmc='" + EscapeSqlLiteral(itemmx.MedicineName) + "'");
                             if (itemslst.Count > 0)
                             {
                                 mxitem = itemslst[0];
@@ -384,7 +379,7 @@ namespace AppInterFace
                 switch (_type)
                 {
                     case "Lis":
-                        List<sj_fybj_yzjl_hyjc_mx> mxlst = dbll.bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and zt=0 and jzid='" + SqlText(_jzid) + "'and yzid='" + SqlText(_yzid) + "'");
+                        List<sj_fybj_yzjl_hyjc_mx> mxlst = dbll.bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and zt=0 and jzid='" + EscapeSqlLiteral(_jzid) + "'and yzid='" + EscapeSqlLiteral(_yzid) + "'");
                         foreach (sj_fybj_yzjl_hyjc_mx mx in mxlst)
                         {
                             //未采集的超声三合一免疫

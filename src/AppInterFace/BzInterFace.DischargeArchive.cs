@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using eroStandComm;
-using Newtonsoft.Json;
 
 namespace AppInterFace
 {
@@ -33,7 +32,7 @@ namespace AppInterFace
             // Open high-risk factors written by the hospital system for this patient and unit. A
             // non-empty result drives the high-risk flags on the archive and the whole high-risk
             // section.
-            JArray hisGwys = DbHelper.QueryArr("select * from " + DbHelper._HIS + ".dbo.sj_his_writegwys where patientId='" + SqlValue(Obj["patientId"].ToString()) + "' and dwid='" + SqlValue(dwid) + "' and zt=0");
+            JArray hisGwys = DbHelper.QueryArr("select * from " + DbHelper._HIS + ".dbo.sj_his_writegwys where patientId='" + EscapeSqlLiteral(Obj["patientId"].ToString()) + "' and dwid='" + EscapeSqlLiteral(dwid) + "' and zt=0");
 
             #region 初检
             // 初检
@@ -41,7 +40,7 @@ namespace AppInterFace
             sj_fybj_grxx modelChuJian;
             // The newest personal profile for the ID card is reused when one exists. Otherwise a
             // profile is built with fixed defaults.
-            List<sj_fybj_grxx> chuJianList = bSjfybjgrxx.GetModelFilter(yhid, " and sfz_hm='" + SqlValue(sfz_hm) + "' order by last_modified desc");
+            List<sj_fybj_grxx> chuJianList = bSjfybjgrxx.GetModelFilter(yhid, " and sfz_hm='" + EscapeSqlLiteral(sfz_hm) + "' order by last_modified desc");
 
             // 初检更新
             if (chuJianList.Count > 0)
@@ -166,7 +165,7 @@ namespace AppInterFace
             sj_fybj_kxx modelKa = new sj_fybj_kxx();
 
             // 查询
-            List<sj_fybj_kxx> datKaModel = bSjfybjkxx.GetModelFilter(yhid, " and grid='" + SqlValue(modelChuJian.grid) + "' and patientid='" + SqlValue(Obj["patientId"].ToString()) + "' and fkdwid='" + SqlValue(dwid) + "'");
+            List<sj_fybj_kxx> datKaModel = bSjfybjkxx.GetModelFilter(yhid, " and grid='" + EscapeSqlLiteral(modelChuJian.grid) + "' and patientid='" + EscapeSqlLiteral(Obj["patientId"].ToString()) + "' and fkdwid='" + EscapeSqlLiteral(dwid) + "'");
             if (datKaModel.Count > 0)
             {
                 modelKa = datKaModel[0];
@@ -203,7 +202,7 @@ namespace AppInterFace
             // this hospital, created no earlier than three months before delivery. For example, a
             // delivery on 10 June matches archives created on or after 10 March. Anything older
             // gets a fresh archive.
-            List<sj_ycf_jbzl> datCfJbzl = bSjycfjbzl.GetModelFilter(Czy.yhid, " and sfz_hm='" + SqlValue(Obj["idCard"]?.ToString()) + "' and jdyyid='" + SqlValue(dwid) + "' and jdrq>='" + Convert.ToDateTime(Obj["fmsj"]).AddMonths(-3).ToString() + "' and zt=0  and ja=0 order by jdrq desc");
+            List<sj_ycf_jbzl> datCfJbzl = bSjycfjbzl.GetModelFilter(Czy.yhid, " and sfz_hm='" + EscapeSqlLiteral(Obj["idCard"]?.ToString()) + "' and jdyyid='" + EscapeSqlLiteral(dwid) + "' and jdrq>='" + Convert.ToDateTime(Obj["fmsj"]).AddMonths(-3).ToString() + "' and zt=0  and ja=0 order by jdrq desc");
             if (datCfJbzl.Count > 0)
             {
                 modelJbzl = datCfJbzl[0];
@@ -394,7 +393,7 @@ namespace AppInterFace
                 sj_ycf_gwycf modelGwycf = new sj_ycf_gwycf();
                 // Only an open high-risk case (gwja=0) for this archive is reused. When there are
                 // several, the one with the most recent start date wins.
-                List<sj_ycf_gwycf> datGwycf = bSjycfgwycf.GetModelFilter(yhid, " and ycfid='" + SqlValue(modelJbzl.ycfid) + "' and gwja=0 order by gwjdrq desc");
+                List<sj_ycf_gwycf> datGwycf = bSjycfgwycf.GetModelFilter(yhid, " and ycfid='" + EscapeSqlLiteral(modelJbzl.ycfid) + "' and gwja=0 order by gwjdrq desc");
                 if (datGwycf.Count > 0)
                 {
                     // 高危存在
@@ -470,7 +469,7 @@ namespace AppInterFace
                         else if (modelGwycf.topcolor == "red") jbtmp = "6";
                         else jbtmp = "4";
 
-                        List<dm_xtgl_xzdq_pqyy> xzdqpqyy = bDmxtglxzdqpqyy.GetModelFilter(modelJbzl.yhid, " and pqyylb='" + jbtmp + "' and xzdqid='" + SqlValue(modelJbzl.jtzz_dqid) + "' and zt=0");
+                        List<dm_xtgl_xzdq_pqyy> xzdqpqyy = bDmxtglxzdqpqyy.GetModelFilter(modelJbzl.yhid, " and pqyylb='" + jbtmp + "' and xzdqid='" + EscapeSqlLiteral(modelJbzl.jtzz_dqid) + "' and zt=0");
                         if (xzdqpqyy.Count > 0)
                         {
                             dmGs = bDmxtgldwdm.GetModel(modelJbzl.yhid, xzdqpqyy[0].dwid);
@@ -535,7 +534,7 @@ namespace AppInterFace
                 {
                     // A factor row is added only if this case does not already hold the same
                     // factor code, so repeated imports do not duplicate it.
-                    List<sj_ycf_gwycf_gwys> datMxlist = bSjycfgwycfgwys.GetModelFilter(yhid, " and gwycfid='" + SqlValue(modelGwycf.gwycfid) + "' and ysid='" + SqlValue(modeltmp.dm) + "'");
+                    List<sj_ycf_gwycf_gwys> datMxlist = bSjycfgwycfgwys.GetModelFilter(yhid, " and gwycfid='" + EscapeSqlLiteral(modelGwycf.gwycfid) + "' and ysid='" + EscapeSqlLiteral(modeltmp.dm) + "'");
                     if (datMxlist.Count == 0)
                     {
                         sj_ycf_gwycf_gwys modelMx = new sj_ycf_gwycf_gwys();
@@ -599,7 +598,7 @@ namespace AppInterFace
             bool AddBaoCunZzjl = false;
             sj_fybj_zzjl modelZZJiLu = new sj_fybj_zzjl();
             List<sj_fybj_zzjl> datZJiLu = bSjfybjzzjl.GetModelFilter(yhid,
-                " and patientid='" + SqlValue(Obj["patientId"].ToString()) + "' and grid='" + SqlValue(modelChuJian.grid) + "' and zz_cy=0 and mkid='204' and dwid='" + SqlValue(dwid) + "' and js_rq>='" + Convert.ToDateTime(Obj["fmsj"]).AddDays(-15).ToString() + "' and js_rq<'" + Convert.ToDateTime(Obj["fmsj"]).ToString() + "' order by js_rq desc");
+                " and patientid='" + EscapeSqlLiteral(Obj["patientId"].ToString()) + "' and grid='" + EscapeSqlLiteral(modelChuJian.grid) + "' and zz_cy=0 and mkid='204' and dwid='" + EscapeSqlLiteral(dwid) + "' and js_rq>='" + Convert.ToDateTime(Obj["fmsj"]).AddDays(-15).ToString() + "' and js_rq<'" + Convert.ToDateTime(Obj["fmsj"]).ToString() + "' order by js_rq desc");
             if (datZJiLu.Count > 0)
             {
                 modelZZJiLu = datZJiLu[0];
@@ -666,7 +665,7 @@ namespace AppInterFace
             // An admission is matched on the exact admission date text from the payload and must
             // still be open (cy=0). Once it is marked discharged below, a repeat import with the
             // same data creates a new admission.
-            List<sj_ycf_ck_rydj> datRyddj = bSjycfckrydj.GetModelFilter(yhid, " and grid='" + SqlValue(modelJbzl.grid) + "' and patientid='" + SqlValue(Obj["patientId"].ToString()) + "' and cy=0 and ryrq='" + SqlValue(Obj["beHosDate"].ToString()) + "'");
+            List<sj_ycf_ck_rydj> datRyddj = bSjycfckrydj.GetModelFilter(yhid, " and grid='" + EscapeSqlLiteral(modelJbzl.grid) + "' and patientid='" + EscapeSqlLiteral(Obj["patientId"].ToString()) + "' and cy=0 and ryrq='" + EscapeSqlLiteral(Obj["beHosDate"].ToString()) + "'");
             if (datRyddj.Count > 0)
             {
                 modelRyddj = datRyddj[0];
@@ -769,7 +768,7 @@ namespace AppInterFace
             {
                 // Labour stages are deduplicated on admission, stage name and the start time text.
                 // Only new stages are inserted; existing ones are left untouched.
-                List<sj_ycf_ck_ccjl> datCcjllist = bSjycfckccjl.GetModelFilter(yhid, " and ckid='" + SqlValue(modelRyddj.ckid) + "' and grid='" + SqlValue(modelJbzl.grid) + "' and ccmc='" + SqlValue(outItem["procName"].ToString()) + "' and kssj='" + SqlValue(outItem["beginDate"].ToString()) + "' and zt=0");
+                List<sj_ycf_ck_ccjl> datCcjllist = bSjycfckccjl.GetModelFilter(yhid, " and ckid='" + EscapeSqlLiteral(modelRyddj.ckid) + "' and grid='" + EscapeSqlLiteral(modelJbzl.grid) + "' and ccmc='" + EscapeSqlLiteral(outItem["procName"].ToString()) + "' and kssj='" + EscapeSqlLiteral(outItem["beginDate"].ToString()) + "' and zt=0");
                 if (datCcjllist.Count == 0)
                 {
                     sj_ycf_ck_ccjl modelCcjl = new sj_ycf_ck_ccjl();
@@ -1039,7 +1038,7 @@ namespace AppInterFace
             {
                 // Apgar detail rows are deduplicated on child, scoring minute and hospital, so
                 // re-sending a score does not add it twice.
-                List<sj_ycf_ck_xsedj_aspf> modelCkcsevoaspf = bSjycfckxsedjaspf.GetModelFilter(yhid, " and etid='" + SqlValue(item["childrenId"].ToString()) + "' and pfsj='" + SqlValue(item["pfsj"].ToString()) + "' and dwid='" + SqlValue(dwid) + "'");
+                List<sj_ycf_ck_xsedj_aspf> modelCkcsevoaspf = bSjycfckxsedjaspf.GetModelFilter(yhid, " and etid='" + EscapeSqlLiteral(item["childrenId"].ToString()) + "' and pfsj='" + EscapeSqlLiteral(item["pfsj"].ToString()) + "' and dwid='" + EscapeSqlLiteral(dwid) + "'");
                 if (modelCkcsevoaspf.Count == 0)
                 {
                     sj_ycf_ck_xsedj_aspf modelCkcsevoaspftmp = new sj_ycf_ck_xsedj_aspf();
@@ -1068,16 +1067,6 @@ namespace AppInterFace
 
             return modelJbzl;
 
-        }
-
-        /// <summary>
-        /// SQL 字符串字面量转义
-        /// </summary>
-        private static string SqlValue(string value)
-        {
-            // Only single quotes are doubled. Values passed here must be embedded between single
-            // quotes in the SQL text. Null passes through as null.
-            return value == null ? null : value.Replace("'", "''");
         }
 
         #endregion

@@ -730,8 +730,13 @@ namespace AppInterFace
         }
         #endregion
 
+        /// <summary>
+        /// SQL 字符串字面量转义
+        /// </summary>
         private static string EscapeSqlLiteral(string value)
         {
+            // Only single quotes are doubled. Values passed here must be embedded between single
+            // quotes in the SQL text. Null passes through as null.
             return value == null ? null : value.Replace("'", "''");
         }
 

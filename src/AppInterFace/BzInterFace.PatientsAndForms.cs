@@ -57,16 +57,6 @@ namespace AppInterFace
         }
         #endregion
 
-        /// <summary>
-        /// SQL字符串转义
-        /// </summary>
-        /// <param name="value"></param>
-        /// <returns></returns>
-        private static string SqlEscape(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #region 就诊人信息变更时使用接口
         /// <summary>
         /// 就诊人信息变更接口
@@ -75,8 +65,8 @@ namespace AppInterFace
         /// <returns></returns>
         public static string BZ_IO_PatienInfoUpdate(HttpRequest res)
         {
-            string _yhid = SqlEscape(res["yhid"].ToString());
-            string _dwid = SqlEscape(res["dwid"].ToString());
+            string _yhid = EscapeSqlLiteral(res["yhid"].ToString());
+            string _dwid = EscapeSqlLiteral(res["dwid"].ToString());
 
             loginCzy Czy = new loginCzy();
             Czy.yhid = res["yhid"]; ;
@@ -266,7 +256,7 @@ namespace AppInterFace
             {
                 Newtonsoft.Json.Linq.JObject jsonObject = Newtonsoft.Json.Linq.JObject.Parse(post);
 
-                string IdNumber = SqlEscape(jsonObject["value"].ToString());
+                string IdNumber = EscapeSqlLiteral(jsonObject["value"].ToString());
                 JArray Carray = DbHelper.QueryArr("select * from " + DbHelper._FN + ".dbo.vw_ycf_yyfxinfo where No='" + IdNumber + "' order by CreatTime desc");
                 if (Carray.Count == 0)
                 {
@@ -396,7 +386,7 @@ namespace AppInterFace
                     Param.Add("sqrq", sqrq);
                     Param.Add("items", "");
                     //获取人员信息-根据档案ID 科室ID 档案ID 性别
-                    JArray personInfoArray = DbHelper.QueryArr("exec " + DbHelper._FN + ".dbo.proc_fybj_free_personInfo '" + SqlEscape(mkid) + "','" + SqlEscape(ksid) + "','" + SqlEscape(daid) + "','" + SqlEscape(xb) + "','" + SqlEscape(otherKey) + "'");
+                    JArray personInfoArray = DbHelper.QueryArr("exec " + DbHelper._FN + ".dbo.proc_fybj_free_personInfo '" + EscapeSqlLiteral(mkid) + "','" + EscapeSqlLiteral(ksid) + "','" + EscapeSqlLiteral(daid) + "','" + EscapeSqlLiteral(xb) + "','" + EscapeSqlLiteral(otherKey) + "'");
                     if (personInfoArray.Count > 0)
                     {
                         foreach (JObject item in personInfoArray)
@@ -451,7 +441,7 @@ namespace AppInterFace
                     Param.Add("sqrq", sqrq);
                     Param.Add("items", JsonConvert.SerializeObject(items));
                     //获取人员信息-根据档案ID 科室ID 档案ID 性别
-                    JArray personInfoArray = DbHelper.QueryArr("exec " + DbHelper._FN + ".dbo.proc_fybj_free_personInfo '" + SqlEscape(mkid) + "','" + SqlEscape(ksid) + "','" + SqlEscape(daid) + "','" + SqlEscape(xb) + "','" + SqlEscape(otherKey) + "'");
+                    JArray personInfoArray = DbHelper.QueryArr("exec " + DbHelper._FN + ".dbo.proc_fybj_free_personInfo '" + EscapeSqlLiteral(mkid) + "','" + EscapeSqlLiteral(ksid) + "','" + EscapeSqlLiteral(daid) + "','" + EscapeSqlLiteral(xb) + "','" + EscapeSqlLiteral(otherKey) + "'");
                     if (personInfoArray.Count > 0)
                     {
                         foreach (JObject item in personInfoArray)
@@ -600,7 +590,7 @@ namespace AppInterFace
                     string sqdda = sqd.daid;
                     //保存医嘱
                     sj_fybj_yzjl yzModel = new sj_fybj_yzjl();
-                    List<sj_fybj_yzjl> yzList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + SqlEscape(Czy.dwid) + "' and jzid='" + SqlEscape(_jzjl.jzid) + "' and yzmc='" + SqlEscape(lisModel.InspectionItems) + "' order by last_modified desc");
+                    List<sj_fybj_yzjl> yzList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and jzid='" + EscapeSqlLiteral(_jzjl.jzid) + "' and yzmc='" + EscapeSqlLiteral(lisModel.InspectionItems) + "' order by last_modified desc");
                     if (yzList.Count > 0)
                     {
                         yzModel = yzList[0];
@@ -641,7 +631,7 @@ namespace AppInterFace
                     //化验单
                     bool NewAdd = true;
                     sj_fybj_yzjl_hyjc hyModel = new sj_fybj_yzjl_hyjc();
-                    List<sj_fybj_yzjl_hyjc> hyList = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + SqlEscape(yzModel.yzid) + "' and jzid='" + SqlEscape(_jzjl.jzid) + "' and yhid='" + SqlEscape(Czy.yhid) + "' and dwid='" + SqlEscape(Czy.dwid) + "'");
+                    List<sj_fybj_yzjl_hyjc> hyList = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(yzModel.yzid) + "' and jzid='" + EscapeSqlLiteral(_jzjl.jzid) + "' and yhid='" + EscapeSqlLiteral(Czy.yhid) + "' and dwid='" + EscapeSqlLiteral(Czy.dwid) + "'");
                     if (hyList.Count > 0)
                     {
                         //已经生成过不需要再生成
@@ -662,7 +652,7 @@ namespace AppInterFace
                     }
                     hyModel.jglx = "采集";
                     hyModel.zxys = lisModel.Executor;
-                    List<dm_xtgl_dw_rydm> rydmModes = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlEscape(Czy.dwid) + "' and xm='" + SqlEscape(lisModel.Executor) + "'");
+                    List<dm_xtgl_dw_rydm> rydmModes = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(lisModel.Executor) + "'");
                     if (rydmModes.Count > 0)
                     {
                         hyModel.zxysid = rydmModes[0].ryid;
@@ -673,7 +663,7 @@ namespace AppInterFace
                     }
                     hyModel.zxsj = lisModel.executionTime;
                     hyModel.shys = lisModel.Reviewer;
-                    rydmModes = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlEscape(Czy.dwid) + "' and xm='" + SqlEscape(lisModel.Reviewer) + "'");
+                    rydmModes = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(lisModel.Reviewer) + "'");
                     if (rydmModes.Count > 0)
                     {
                         hyModel.shysid = rydmModes[0].ryid;
@@ -691,7 +681,7 @@ namespace AppInterFace
                     {
                         bool mxNewAdd = true;
                         sj_fybj_yzjl_hyjc_mx kxmModel = new sj_fybj_yzjl_hyjc_mx();
-                        List<sj_fybj_yzjl_hyjc_mx> mxList = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + SqlEscape(hyModel.hyid) + "' and jzid='" + SqlEscape(_jzjl.jzid) + "' and yzid='" + SqlEscape(yzModel.yzid) + "' and xmmc='" + SqlEscape(hyjgmxModel.IndicatorName) + "'");
+                        List<sj_fybj_yzjl_hyjc_mx> mxList = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + EscapeSqlLiteral(hyModel.hyid) + "' and jzid='" + EscapeSqlLiteral(_jzjl.jzid) + "' and yzid='" + EscapeSqlLiteral(yzModel.yzid) + "' and xmmc='" + EscapeSqlLiteral(hyjgmxModel.IndicatorName) + "'");
                         if (mxList.Count > 0)
                         {
                             kxmModel = mxList[0];

@@ -80,7 +80,7 @@ namespace AppInterFace
                     {
                         try
                         {
-                            List<sj_his_writeback> objHaveList = bSjhiswriteback.GetModelFilter(yhid, " and dwid='" + SqlValue(dwid) + "' and PatientID='" + SqlValue(obj.PatientID) + "' and RegisterId='" + SqlValue(obj.RegisterId) + "' and KeyValue='" + SqlValue(obj.KeyValue) + "' and DataType='" + SqlValue(obj.DataType) + "'");
+                            List<sj_his_writeback> objHaveList = bSjhiswriteback.GetModelFilter(yhid, " and dwid='" + EscapeSqlLiteral(dwid) + "' and PatientID='" + EscapeSqlLiteral(obj.PatientID) + "' and RegisterId='" + EscapeSqlLiteral(obj.RegisterId) + "' and KeyValue='" + EscapeSqlLiteral(obj.KeyValue) + "' and DataType='" + EscapeSqlLiteral(obj.DataType) + "'");
                             if (objHaveList.Count == 0)
                             {
                                 obj.sjid = obj.DataType + obj.RegisterId + obj.KeyValue;
@@ -243,7 +243,7 @@ namespace AppInterFace
                             jzjlList.Add(sj_fybjjzjl);
                         }
                         sj_fybj_yzjl sj_fybjyzjl = new sj_fybj_yzjl();
-                        List<sj_fybj_yzjl> yzjlList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yzmc='" + SqlValue(Lis.InspectionItems) + "' order by last_modified desc");
+                        List<sj_fybj_yzjl> yzjlList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yzmc='" + EscapeSqlLiteral(Lis.InspectionItems) + "' order by last_modified desc");
                         if (yzjlList.Count > 0)
                         {
                             sj_fybjyzjl = yzjlList[0];
@@ -281,7 +281,7 @@ namespace AppInterFace
                         }
                         bool haveFybjyzjlhyjc = true;
                         sj_fybj_yzjl_hyjc sj_FybjYzjlHyjc = new sj_fybj_yzjl_hyjc();
-                        List<sj_fybj_yzjl_hyjc> hyjcList = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + SqlValue(sj_fybjyzjl.yzid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yhid='" + SqlValue(Czy.yhid) + "' and dwid='" + SqlValue(Czy.dwid) + "'");
+                        List<sj_fybj_yzjl_hyjc> hyjcList = bSjfybjyzjlhyjc.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(sj_fybjyzjl.yzid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yhid='" + EscapeSqlLiteral(Czy.yhid) + "' and dwid='" + EscapeSqlLiteral(Czy.dwid) + "'");
                         if (hyjcList.Count > 0)
                         {
                             sj_FybjYzjlHyjc = hyjcList[0];
@@ -300,7 +300,7 @@ namespace AppInterFace
                         }
                         sj_FybjYzjlHyjc.jglx = "采集";
                         sj_FybjYzjlHyjc.zxys = Lis.Executor;
-                        List<dm_xtgl_dw_rydm> userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and xm='" + SqlValue(Lis.Executor) + "'");
+                        List<dm_xtgl_dw_rydm> userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(Lis.Executor) + "'");
                         if (userList.Count > 0)
                         {
                             sj_FybjYzjlHyjc.zxysid = userList[0].ryid;
@@ -311,7 +311,7 @@ namespace AppInterFace
                         }
                         sj_FybjYzjlHyjc.zxsj = Lis.executionTime;
                         sj_FybjYzjlHyjc.shys = Lis.Reviewer;
-                        userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and xm='" + SqlValue(Lis.Reviewer) + "'");
+                        userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(Lis.Reviewer) + "'");
                         if (userList.Count > 0)
                         {
                             sj_FybjYzjlHyjc.shysid = userList[0].ryid;
@@ -330,7 +330,7 @@ namespace AppInterFace
                         {
                             bool haveFybjyzjlhyjcmx = true;
                             sj_fybj_yzjl_hyjc_mx sj_FybjYzjlHyjcMx = new sj_fybj_yzjl_hyjc_mx();
-                            List<sj_fybj_yzjl_hyjc_mx> hyjcmxList = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + SqlValue(sj_FybjYzjlHyjc.hyid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yzid='" + SqlValue(sj_fybjyzjl.yzid) + "' and xmmc='" + SqlValue(mx.IndicatorName) + "'");
+                            List<sj_fybj_yzjl_hyjc_mx> hyjcmxList = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + EscapeSqlLiteral(sj_FybjYzjlHyjc.hyid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yzid='" + EscapeSqlLiteral(sj_fybjyzjl.yzid) + "' and xmmc='" + EscapeSqlLiteral(mx.IndicatorName) + "'");
                             if (hyjcmxList.Count > 0)
                             {
                                 sj_FybjYzjlHyjcMx = hyjcmxList[0];
@@ -439,7 +439,7 @@ namespace AppInterFace
                     if (sj_fybjjzjl != null)
                     {
                         sj_fybj_yzjl sj_fybjyzjl = new sj_fybj_yzjl();
-                        List<sj_fybj_yzjl> yzjlList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yzmc='" + SqlValue(Pacs.InspectionItems) + "' order by last_modified desc");
+                        List<sj_fybj_yzjl> yzjlList = bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yzmc='" + EscapeSqlLiteral(Pacs.InspectionItems) + "' order by last_modified desc");
                         if (yzjlList.Count > 0)
                         {
                             sj_fybjyzjl = yzjlList[0];
@@ -471,7 +471,7 @@ namespace AppInterFace
                         interfaceWriteRz(Czy.yhid, Czy.dwid, "PacsWriteSave", "PACS结果写影像单", JsonConvert.SerializeObject(Pacs));
                         bool havePacsYxjc = true;
                         sj_fybj_yzjl_yxjc yzjlyxjc = new sj_fybj_yzjl_yxjc();
-                        List<sj_fybj_yzjl_yxjc> yxjcList = bSjfybjyzjlyxjc.GetModelFilter(Czy.yhid, " and yzid='" + SqlValue(sj_fybjyzjl.yzid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yhid='" + SqlValue(Czy.yhid) + "' and dwid='" + SqlValue(Czy.dwid) + "'");
+                        List<sj_fybj_yzjl_yxjc> yxjcList = bSjfybjyzjlyxjc.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(sj_fybjyzjl.yzid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yhid='" + EscapeSqlLiteral(Czy.yhid) + "' and dwid='" + EscapeSqlLiteral(Czy.dwid) + "'");
                         if (yxjcList.Count > 0)
                         {
                             yzjlyxjc = yxjcList[0];
@@ -490,7 +490,7 @@ namespace AppInterFace
                         }
                         yzjlyxjc.jglx = "采集";
                         yzjlyxjc.zxys = Pacs.Inspector;
-                        List<dm_xtgl_dw_rydm> userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and xm='" + SqlValue(Pacs.Inspector) + "'");
+                        List<dm_xtgl_dw_rydm> userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(Pacs.Inspector) + "'");
                         if (userList.Count > 0)
                         {
                             yzjlyxjc.zxysid = userList[0].ryid;
@@ -501,7 +501,7 @@ namespace AppInterFace
                         }
                         yzjlyxjc.zxsj = Pacs.InspectionTime;
                         yzjlyxjc.shys = Pacs.Reviewer;
-                        userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + SqlValue(Czy.dwid) + "' and xm='" + SqlValue(Pacs.Reviewer) + "'");
+                        userList = bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + EscapeSqlLiteral(Czy.dwid) + "' and xm='" + EscapeSqlLiteral(Pacs.Reviewer) + "'");
                         if (userList.Count > 0)
                         {
                             yzjlyxjc.shysid = userList[0].ryid;
@@ -532,7 +532,7 @@ namespace AppInterFace
                         {
                             bool havePacsyx = true;
                             sj_fybj_yzjl_yxjc_yx yzjlyxjcyx = new sj_fybj_yzjl_yxjc_yx();
-                            List<sj_fybj_yzjl_yxjc_yx> yxList = bSjfybjyzjlyxjcyx.GetModelFilter(Czy.yhid, " and yxid='" + SqlValue(yzjlyxjc.yxid) + "' and jzid='" + SqlValue(sj_fybjjzjl.jzid) + "' and yzid='" + SqlValue(sj_fybjyzjl.yzid) + "' and yxlx='" + SqlValue(PacsImg.FileType) + "'");
+                            List<sj_fybj_yzjl_yxjc_yx> yxList = bSjfybjyzjlyxjcyx.GetModelFilter(Czy.yhid, " and yxid='" + EscapeSqlLiteral(yzjlyxjc.yxid) + "' and jzid='" + EscapeSqlLiteral(sj_fybjjzjl.jzid) + "' and yzid='" + EscapeSqlLiteral(sj_fybjyzjl.yzid) + "' and yxlx='" + EscapeSqlLiteral(PacsImg.FileType) + "'");
                             if (yxList.Count > 0)
                             {
                                 yzjlyxjcyx = yxList[0];
