@@ -9,6 +9,7 @@ using System.Web;
 using db;
 using dbll;
 using JDBGeneral;
+using JGeneral;
 
 namespace AppInterFace
 {
@@ -29,7 +30,7 @@ namespace AppInterFace
             {
                 string _LisInterface = res["DataType"];
                 ObjResult = JObject.Parse(res["resultData"]);
-                if (((JObject)ObjResult)["statusCode"].ToString() == "200")
+                if (ObjResult["statusCode"].ToString() == StatusCode._200)
                 {
                     switch (_LisInterface)
                     {
@@ -525,7 +526,7 @@ namespace AppInterFace
                 try
                 {
                     ObjResult = JObject.Parse(_resultData);
-                    if (((JObject)ObjResult)["statusCode"].ToString() == "200")
+                    if (ObjResult["statusCode"].ToString() == StatusCode._200)
                     {
                         switch (_LisInterface)
                         {

@@ -52,7 +52,7 @@ namespace AppInterFace
             List<dm_xtgl_iosetting> ioList = bDmxtgliosetting.GetModelFilter(Czy.yhid, " and dwid='" + (Czy.dwid ?? string.Empty).Replace("'", "''") + "' and ioprop='Other'");
             if (ioList.Count > 0)
             {
-                Task task1 = new Task(() =>
+                Task task = new Task(() =>
                 {
                     try
                     {
@@ -68,7 +68,7 @@ namespace AppInterFace
                                     idc.Add("yhid", Czy.yhid);
                                     idc.Add("jzjlList", JsonConvert.SerializeObject(jzjlList));
                                     interfaceWriteRz(Czy.yhid, Czy.dwid, model.ioprop, model.ioname, JsonConvert.SerializeObject(jzjlList));
-                                    JObject jb = httpSend(model, idc);
+                                    httpSend(model, idc);
                                 }
                             }
                         }
@@ -78,7 +78,7 @@ namespace AppInterFace
                         bRzexcption.WriteExcption("otheTrigger", ex, Czy);
                     }
                 });
-                task1.Start();
+                task.Start();
             }
         }
 
@@ -91,7 +91,7 @@ namespace AppInterFace
         /// <returns></returns>
         public static string BZ_IO_hydkd(loginCzy Czy, Dictionary<string, string> _idc, out string strMsg)
         {
-            string str = "400";
+            string str = StatusCode._400;
             strMsg = string.Empty;
             JObject jbData = new JObject();
             JObject jb = new JObject();
@@ -101,9 +101,9 @@ namespace AppInterFace
                 if (model != null)
                 {
                     JObject resJB = JObject.Parse(HttpHelper.HttpPost(model.ioaddress.ToString(), _idc));
-                    if (Convert.ToString(resJB["statusCode"]) == "200")
+                    if (Convert.ToString(resJB["statusCode"]) == StatusCode._200)
                     {
-                        str = "200";
+                        str = StatusCode._200;
                         strMsg = Convert.ToString(resJB["message"]);
                         jbData = JObject.Parse(Convert.ToString(resJB["data"]));
                     }
@@ -120,7 +120,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
             jb.Add("statusCode", str);
             jb.Add("message", strMsg);
@@ -158,7 +158,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
 
             return JsonConvert.SerializeObject(jb);
@@ -183,7 +183,7 @@ namespace AppInterFace
 
                 string DataType = res["DataType"];
                 jbData = JObject.Parse(res["resultData"]);
-                if (jbData["statusCode"].ToString() == "200")
+                if (jbData["statusCode"].ToString() == StatusCode._200)
                 {
                     switch (DataType)
                     {
@@ -683,16 +683,16 @@ namespace AppInterFace
                                         }
                                     }
                                 }
-                                sj_his_writeback model1 = bSjhiswriteback.GetModel(Czy.yhid, "SOLNONO" + j["sqdh"].ToString() + j["tmh"].ToString().Substring(j["tmh"].ToString().Length - 4));
-                                if (model1 == null)
+                                sj_his_writeback hisFy = bSjhiswriteback.GetModel(Czy.yhid, "SOLNONO" + j["sqdh"].ToString() + j["tmh"].ToString().Substring(j["tmh"].ToString().Length - 4));
+                                if (hisFy == null)
                                 {
-                                    model1 = bSjhiswriteback.GetModel(Czy.yhid, "SOLNONO" + j["sqdh"].ToString() + j["tmh"].ToString().Substring(j["tmh"].ToString().Length - 4));
+                                    hisFy = bSjhiswriteback.GetModel(Czy.yhid, "SOLNONO" + j["sqdh"].ToString() + j["tmh"].ToString().Substring(j["tmh"].ToString().Length - 4));
                                 }
-                                if (model1 != null)
+                                if (hisFy != null)
                                 {
-                                    model1.GetState = true;
-                                    model1.GetTime = DateTime.Now;
-                                    bSjhiswriteback.Update(model1);
+                                    hisFy.GetState = true;
+                                    hisFy.GetTime = DateTime.Now;
+                                    bSjhiswriteback.Update(hisFy);
                                 }
                             }
                             break;

@@ -22,7 +22,7 @@ namespace AppInterFace
         public static String PatienLHInfoWrite(HttpRequest res)
         {
             JObject json = new JObject();//声明返回的JSOn格式对象
-            var code = "400";//状态码
+            var code = JGeneral.StatusCode._400;//状态码
             String message = string.Empty;//返回信息
             Dictionary<string, string> listKeyValue = new Dictionary<string, string>();
             try
@@ -38,17 +38,17 @@ namespace AppInterFace
                     JArray jArray = JArray.Parse(json_string);
                     foreach (JObject item in jArray)
                     {
-                        bool alter_temp = false;
+                        bool isNew = false;
                         string keyValue = item["keyValue"].ToString();
                         if (listKeyValue.Count == 0)
                         {
-                            alter_temp = true;
+                            isNew = true;
                         }
                         else if (!listKeyValue.ContainsKey("keyValue_" + keyValue))
                         {
-                            alter_temp = true;
+                            isNew = true;
                         }
-                        if (alter_temp)
+                        if (isNew)
                         {
                             string yhid = item["yhid"].ToString();//医院ID
                             string dwid = item["dwid"].ToString();//单位ID
@@ -67,24 +67,24 @@ namespace AppInterFace
                             if (modelCount.Count<1)
                             {
                                 //返回孕产妇ID对象
-                                var modelJBZL1 = PatienLHInfoWriteModel(yhid, dwid, idCard, Czy, item, alInserSql, alRzyw);
+                                var modelJbzl = PatienLHInfoWriteModel(yhid, dwid, idCard, Czy, item, alInserSql, alRzyw);
                                 //写入产后42天预约
                                 db.sj_fybj_yytz modelYY = new db.sj_fybj_yytz();
                                 modelYY.yhid = yhid;
                                 modelYY.yyid = JDBGeneral.JImportData.GetTableid(dwid);
                                 modelYY.dyb = "sj_ycf_jbzl";
-                                modelYY.dybid = modelJBZL1.ycfid;
+                                modelYY.dybid = modelJbzl.ycfid;
 
                                 modelYY.yyfl = "产后42天检查";
-                                modelYY.daid = modelJBZL1.ycfid;
+                                modelYY.daid = modelJbzl.ycfid;
                                 modelYY.yd = false;
                                 modelYY.gb = false;
                                 modelYY.send = false;
                                 modelYY.gq = false;
                                 modelYY.dwid = dwid;
-                                modelYY.zt = Convert.ToByte(0);
+                                modelYY.zt = 0;
 
-                                modelYY.yyrq = modelJBZL1.ckdj_fmrq.AddDays(42);
+                                modelYY.yyrq = modelJbzl.ckdj_fmrq.AddDays(42);
                                 modelYY.yyrq_sj = "上午";
                                 try
                                 {
@@ -102,14 +102,14 @@ namespace AppInterFace
                                 modelYY.wxts = "";
                                 modelYY.xxtx = true;
 
-                                modelYY.yylr = modelJBZL1.xm + "您好!为了您和宝宝健康，请您于" + modelYY.yyrq.ToString("yyyy年MM月dd日") + "到" + modelJBZL1.jdyy + "产科门诊进行产后42天检查。";
+                                modelYY.yylr = modelJbzl.xm + "您好!为了您和宝宝健康，请您于" + modelYY.yyrq.ToString("yyyy年MM月dd日") + "到" + modelJbzl.jdyy + "产科门诊进行产后42天检查。";
                                 modelYY.last_modified = DateTime.Now;
 
                                 alInserSql.Add(dbll.bSjfybjyytz.AddSql(modelYY));
                                 alRzyw.Add(dbll.bRzsjfybjyytz.WrieteRzSql(modelYY, Czy, "add", "出院登记生成产后42天预约"));
 
                                 //查询产前诊断
-                                var modelCSCZ = dbll.bSjycfcscz.GetModelFilter(Czy.yhid, " and ycfid='" + modelJBZL1.ycfid + "' and zdlb='产前诊断'");
+                                var modelCSCZ = dbll.bSjycfcscz.GetModelFilter(Czy.yhid, " and ycfid='" + modelJbzl.ycfid + "' and zdlb='产前诊断'");
                                 if (modelCSCZ.Count > 0)
                                 {
                                     //写入产后-产前诊断随访
@@ -117,18 +117,18 @@ namespace AppInterFace
                                     modelYY.yhid = Czy.yhid;
                                     modelYY.yyid = JDBGeneral.JImportData.GetTableid(Czy.dwid);
                                     modelYY.dyb = "sj_ycf_jbzl";
-                                    modelYY.dybid = modelJBZL1.ycfid;
+                                    modelYY.dybid = modelJbzl.ycfid;
 
                                     modelYY.yyfl = "产筛产诊随访";
-                                    modelYY.daid = modelJBZL1.ycfid;
+                                    modelYY.daid = modelJbzl.ycfid;
                                     modelYY.yd = false;
                                     modelYY.gb = false;
                                     modelYY.send = false;
                                     modelYY.gq = false;
                                     modelYY.dwid = Czy.dwid;
-                                    modelYY.zt = Convert.ToByte(0);
+                                    modelYY.zt = 0;
 
-                                    modelYY.yyrq = modelJBZL1.ckdj_fmrq.AddDays(180);
+                                    modelYY.yyrq = modelJbzl.ckdj_fmrq.AddDays(180);
                                     modelYY.yyrq_sj = "上午";
                                     try
                                     {
@@ -145,7 +145,7 @@ namespace AppInterFace
                                     modelYY.wxts = "";
                                     modelYY.xxtx = true;
 
-                                    modelYY.yylr = modelJBZL1.xm + "您好!宝宝出生半年内，近期我们会对您的宝宝的健康情况进行电话随访，打扰之处敬请原谅并保持电话畅通，谢谢合作。";
+                                    modelYY.yylr = modelJbzl.xm + "您好!宝宝出生半年内，近期我们会对您的宝宝的健康情况进行电话随访，打扰之处敬请原谅并保持电话畅通，谢谢合作。";
                                     modelYY.last_modified = DateTime.Now;
 
                                     alInserSql.Add(dbll.bSjfybjyytz.AddSql(modelYY));
@@ -194,13 +194,12 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                code = "400";
-                message = ex.Message.ToString();
+                code = JGeneral.StatusCode._400;
+                message = ex.Message;
             }
             json.Add("statusCode", code);
             json.Add("message", message);
-            string jsonStr = JsonConvert.SerializeObject(json);
-            return jsonStr;
+            return JsonConvert.SerializeObject(json);
         }
 
     }

@@ -239,12 +239,12 @@ namespace AppInterFace
                 }
 
                 modelJbzl.csrq = modelChuJian.csrq;
-                string sNuanI = string.Empty;
-                int iI = 0;
-                string sJis = string.Empty;
+                string text = string.Empty;
+                int n = 0;
+                string unit = string.Empty;
                 // Age is taken at delivery time, not at import time.
-                JString.GetYzNlYl("nl", modelJbzl.csrq, Convert.ToDateTime(Obj["fmsj"].ToString()), out sNuanI, out iI, out sJis);
-                modelJbzl.nl = Convert.ToByte(iI);
+                JString.GetYzNlYl("nl", modelJbzl.csrq, Convert.ToDateTime(Obj["fmsj"].ToString()), out text, out n, out unit);
+                modelJbzl.nl = Convert.ToByte(n);
                 modelJbzl.mz = modelChuJian.mz;
                 modelJbzl.whcd = modelChuJian.whcd;
                 modelJbzl.hyzk = string.IsNullOrEmpty(Obj["marriageState"].ToString()) ? "已婚" : Obj["marriageState"].ToString();
@@ -268,8 +268,8 @@ namespace AppInterFace
                 modelJbzl.jdrq = Convert.ToDateTime(Obj["beHosDate"].ToString());
                 // Gestational age at filing is measured from the last period to the admission
                 // date. jdyz2 keeps only the week part.
-                JString.GetYzNlYl("yz", modelJbzl.mcyj, modelJbzl.jdrq, out sNuanI, out iI, out sJis);
-                modelJbzl.jdyz = sNuanI;
+                JString.GetYzNlYl("yz", modelJbzl.mcyj, modelJbzl.jdrq, out text, out n, out unit);
+                modelJbzl.jdyz = text;
                 if (!string.IsNullOrEmpty(modelJbzl.jdyz))
                 {
                     modelJbzl.jdyz2 = Convert.ToInt32(modelJbzl.jdyz.Split('+')[0]);
@@ -551,25 +551,25 @@ namespace AppInterFace
                         // last period.
                         if (modelMx.fxrq > modelJbzl.ckdj_fmrq)
                         {
-                            string sNuantmp;
-                            int iNuantmp;
-                            string sJistmp;
-                            JString.GetYzNlYl("day", modelJbzl.ckdj_fmrq, modelMx.fxrq, out sNuantmp, out iNuantmp, out sJistmp);
-                            modelMx.fxyz = sNuantmp;
-                            modelMx.fxyz2 = iNuantmp;
+                            string text;
+                            int n;
+                            string unit;
+                            JString.GetYzNlYl("day", modelJbzl.ckdj_fmrq, modelMx.fxrq, out text, out n, out unit);
+                            modelMx.fxyz = text;
+                            modelMx.fxyz2 = n;
                             modelMx.fxyzdw = "天";
-                            modelMx.fxsj = "产后" + sNuantmp + "天";
+                            modelMx.fxsj = "产后" + text + "天";
                         }
                         else
                         {
-                            string sNuantmp;
-                            int iNuantmp;
-                            string sJistmp;
-                            JString.GetYzNlYl("tz", modelJbzl.mcyj, modelMx.fxrq, out sNuantmp, out iNuantmp, out sJistmp);
-                            modelMx.fxyz = sNuantmp;
-                            modelMx.fxyz2 = iNuantmp;
+                            string text;
+                            int n;
+                            string unit;
+                            JString.GetYzNlYl("tz", modelJbzl.mcyj, modelMx.fxrq, out text, out n, out unit);
+                            modelMx.fxyz = text;
+                            modelMx.fxyz2 = n;
                             modelMx.fxyzdw = "周";
-                            modelMx.fxsj = "孕" + sNuantmp + "周";
+                            modelMx.fxsj = "孕" + text + "周";
                         }
                         modelMx.pf = Convert.ToDecimal(modeltmp.pf);
                         modelMx.zdyyid = hjg.dwid;
@@ -857,16 +857,16 @@ namespace AppInterFace
                 // The place of delivery uses the operator's own hospital, not hjg. It tries the
                 // administrative district first, then the area code, and leaves the fields empty
                 // if neither resolves.
-                dm_xtgl_xzdq qxjiD = bDmxtglxzdq.GetModel(Czy.yhid, hospi.xzdqid);
-                if (qxjiD == null)
+                dm_xtgl_xzdq xzdq = bDmxtglxzdq.GetModel(Czy.yhid, hospi.xzdqid);
+                if (xzdq == null)
                 {
-                    qxjiD = bDmxtglxzdq.GetModel(Czy.yhid, hospi.dqid);
+                    xzdq = bDmxtglxzdq.GetModel(Czy.yhid, hospi.dqid);
                 }
-                if (qxjiD != null)
+                if (xzdq != null)
                 {
-                    modelCkfmdj.csd_dqid = qxjiD.dqid;
-                    modelCkfmdj.csd_arrdqid = qxjiD.arrdqid;
-                    modelCkfmdj.csd_dqfhmc = qxjiD.dqfhmc;
+                    modelCkfmdj.csd_dqid = xzdq.dqid;
+                    modelCkfmdj.csd_arrdqid = xzdq.arrdqid;
+                    modelCkfmdj.csd_dqfhmc = xzdq.dqfhmc;
                 }
 
                 modelCkfmdj.jsysid = "产科医生";
@@ -1013,7 +1013,7 @@ namespace AppInterFace
 
                     // Each new newborn gets a matching infection-screening row with every flag
                     // false.
-                    var jbij = new sj_ycf_ck_xsedj_jbqk
+                    var jbqk = new sj_ycf_ck_xsedj_jbqk
                     {
                         yhid = modelCkcsevo.yhid,
                         etid = modelCkcsevo.etid,
@@ -1027,7 +1027,7 @@ namespace AppInterFace
                         zt = 0,
                         last_modified = DateTime.Now,
                     };
-                    List.Add(bSjycfckxsedjjbqk.AddSql(jbij));
+                    List.Add(bSjycfckxsedjjbqk.AddSql(jbqk));
                 }
             }
             #endregion

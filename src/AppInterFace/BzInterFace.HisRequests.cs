@@ -16,55 +16,54 @@ namespace AppInterFace
 {
     public partial class BzInterFace
     {
-        //区域代码
         #region 处方接收回写
 
         private static void PreWriteSave(HttpRequest res, db.loginCzy Czy, List<db.I_Pre> PreArray)
         {
             int xh = 1;
             ArrayList sqlArray = new ArrayList();
-            foreach (db.I_Pre by in PreArray)
+            foreach (db.I_Pre Pre in PreArray)
             {
                 try
                 {
-                    db.sj_fybj_jzjl jbyz = dbll.bSjfybjjzjl.jzjlSearch(Czy, by.PatientID, by.RegisterId, by.Number, string.Empty, string.Empty, string.Empty);
-                    if (jbyz != null)
+                    db.sj_fybj_jzjl jzjl = dbll.bSjfybjjzjl.jzjlSearch(Czy, Pre.PatientID, Pre.RegisterId, Pre.Number, string.Empty, string.Empty, string.Empty);
+                    if (jzjl != null)
                     {
                         //解析传入处方单信息
-                        db.sj_fybj_yzjl ybyz = new db.sj_fybj_yzjl();
-                        List<db.sj_fybj_yzjl> ysjlList = dbll.bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and jzid='" + jbyz.jzid + "' and yzmc='处方单" + EscapeSqlLiteral(by.PreNo) + "' order by last_modified desc");
-                        if (ysjlList.Count > 0)
+                        db.sj_fybj_yzjl yzjl = new db.sj_fybj_yzjl();
+                        List<db.sj_fybj_yzjl> yzjlList = dbll.bSjfybjyzjl.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and jzid='" + jzjl.jzid + "' and yzmc='处方单" + EscapeSqlLiteral(Pre.PreNo) + "' order by last_modified desc");
+                        if (yzjlList.Count > 0)
                         {
-                            ybyz = ysjlList[0];
+                            yzjl = yzjlList[0];
                         }
                         else
                         {
-                            ybyz.yhid = Czy.yhid;
-                            ybyz.yzid = by.KeyValue;
-                            ybyz.yzmc = "处方单" + by.PreNo;
-                            ybyz.yzfl = "处方";
-                            ybyz.sjid = JImportData.GetTableid(Czy.dwid);
-                            ybyz.jzid = jbyz.jzid;
-                            ybyz.yzdh = by.PreNo;
-                            ybyz.sl = 1;
-                            ybyz.free = false;
-                            ybyz.xh = xh;
-                            ybyz.process = "已完成";
-                            ybyz.zt = 0;
-                            ybyz.lrr = Czy.xm;
-                            ybyz.lrrid = Czy.ryid;
-                            ybyz.lrsj = DateTime.Now;
-                            ybyz.dwid = Czy.dwid;
-                            ybyz.dy = false;
-                            ybyz.last_modified = DateTime.Now;
-                            dbll.bSjfybjyzjl.Add(ybyz);
-                            sqlArray.Add(dbll.bRzsjfybjyzjl.WrieteRzSql(ybyz, Czy, dbenum.EnumWriteRzType.add.ToString(), "数据采集生成医嘱信息"));
+                            yzjl.yhid = Czy.yhid;
+                            yzjl.yzid = Pre.KeyValue;
+                            yzjl.yzmc = "处方单" + Pre.PreNo;
+                            yzjl.yzfl = "处方";
+                            yzjl.sjid = JImportData.GetTableid(Czy.dwid);
+                            yzjl.jzid = jzjl.jzid;
+                            yzjl.yzdh = Pre.PreNo;
+                            yzjl.sl = 1;
+                            yzjl.free = false;
+                            yzjl.xh = xh;
+                            yzjl.process = "已完成";
+                            yzjl.zt = 0;
+                            yzjl.lrr = Czy.xm;
+                            yzjl.lrrid = Czy.ryid;
+                            yzjl.lrsj = DateTime.Now;
+                            yzjl.dwid = Czy.dwid;
+                            yzjl.dy = false;
+                            yzjl.last_modified = DateTime.Now;
+                            dbll.bSjfybjyzjl.Add(yzjl);
+                            sqlArray.Add(dbll.bRzsjfybjyzjl.WrieteRzSql(yzjl, Czy, dbenum.EnumWriteRzType.add.ToString(), "数据采集生成医嘱信息"));
                             xh++;
                         }
                         bool isadd = true;
                         //新建处方单主表信息
                         db.sj_fybj_yzjl_cfd cfdInfo = new db.sj_fybj_yzjl_cfd();
-                        List<db.sj_fybj_yzjl_cfd> cfdList = dbll.bSjfybjyzjlcfd.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(ybyz.yzid) + "' and jzid='" + jbyz.jzid + "' and yhid='" + Czy.yhid + "' and dwid='" + Czy.dwid + "'");
+                        List<db.sj_fybj_yzjl_cfd> cfdList = dbll.bSjfybjyzjlcfd.GetModelFilter(Czy.yhid, " and yzid='" + EscapeSqlLiteral(yzjl.yzid) + "' and jzid='" + jzjl.jzid + "' and yhid='" + Czy.yhid + "' and dwid='" + Czy.dwid + "'");
                         if (cfdList.Count > 0)
                         {
                             cfdInfo = cfdList[0];
@@ -75,49 +74,49 @@ namespace AppInterFace
                         {
                             cfdInfo.yhid = Czy.yhid;
                             cfdInfo.cfid = JImportData.GetTableid(Czy.dwid);
-                            cfdInfo.yzid = ybyz.yzid;
-                            cfdInfo.jzid = ybyz.jzid;
+                            cfdInfo.yzid = yzjl.yzid;
+                            cfdInfo.jzid = yzjl.jzid;
                             cfdInfo.dwid = Czy.dwid;
                             cfdInfo.zt = 0;
                             cfdInfo.last_modified = DateTime.Now;
                         }
-                        cfdInfo.cfdh = by.PreNo;
-                        cfdInfo.cfksid = jbyz.jzksid;
-                        cfdInfo.cfksmc = jbyz.jzksmc;
-                        cfdInfo.cfsj = by.PreTime;
-                        cfdInfo.cfys = by.PreDoctor;
-                        List<db.dm_xtgl_dw_rydm> rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(by.PreDoctor) + "'");
+                        cfdInfo.cfdh = Pre.PreNo;
+                        cfdInfo.cfksid = jzjl.jzksid;
+                        cfdInfo.cfksmc = jzjl.jzksmc;
+                        cfdInfo.cfsj = Pre.PreTime;
+                        cfdInfo.cfys = Pre.PreDoctor;
+                        List<db.dm_xtgl_dw_rydm> rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(Pre.PreDoctor) + "'");
                         if (rylist.Count > 0)
                         {
                             cfdInfo.cfysid = rylist[0].ryid;
                         }
                         else
                         {
-                            cfdInfo.cfysid = by.PreDoctor;
+                            cfdInfo.cfysid = Pre.PreDoctor;
                         }
-                        cfdInfo.zs = string.IsNullOrEmpty(by.ChiefComplaint) ? jbyz.zssm : by.ChiefComplaint;
-                        cfdInfo.zd = string.IsNullOrEmpty(by.Diagnosis) ? jbyz.zdjl : by.Diagnosis;
-                        cfdInfo.fyys = by.DispensingPerson;
-                        rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(by.DispensingPerson) + "'");
+                        cfdInfo.zs = string.IsNullOrEmpty(Pre.ChiefComplaint) ? jzjl.zssm : Pre.ChiefComplaint;
+                        cfdInfo.zd = string.IsNullOrEmpty(Pre.Diagnosis) ? jzjl.zdjl : Pre.Diagnosis;
+                        cfdInfo.fyys = Pre.DispensingPerson;
+                        rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(Pre.DispensingPerson) + "'");
                         if (rylist.Count > 0)
                         {
                             cfdInfo.fyysid = rylist[0].ryid;
                         }
                         else
                         {
-                            cfdInfo.fyysid = by.DispensingPerson;
+                            cfdInfo.fyysid = Pre.DispensingPerson;
                         }
-                        cfdInfo.shys = by.Reviewer;
-                        rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(by.Reviewer) + "'");
+                        cfdInfo.shys = Pre.Reviewer;
+                        rylist = dbll.bDmxtgldwrydm.GetModelFilter(Czy.yhid, " and dwid='" + Czy.dwid + "' and xm='" + EscapeSqlLiteral(Pre.Reviewer) + "'");
                         if (rylist.Count > 0)
                         {
                             cfdInfo.shysid = rylist[0].ryid;
                         }
                         else
                         {
-                            cfdInfo.shysid = by.Reviewer;
+                            cfdInfo.shysid = Pre.Reviewer;
                         }
-                        cfdInfo.bzsm = by.Supplement;
+                        cfdInfo.bzsm = Pre.Supplement;
                         cfdInfo.last_modified = DateTime.Now;
                         //1.更新信息
                         if (isadd)
@@ -129,12 +128,12 @@ namespace AppInterFace
                             dbll.bSjfybjyzjlcfd.Update(cfdInfo);
                         }
                         //更新药品信息
-                        ArrayList _sqlArray2 = new ArrayList();
-                        foreach (db.ObjPreMx p in by.PreMx)
+                        ArrayList mxSqlArray = new ArrayList();
+                        foreach (db.ObjPreMx p in Pre.PreMx)
                         {
                             bool isaddmx = true;
                             db.sj_fybj_yzjl_cfd_mx mxInfo = new db.sj_fybj_yzjl_cfd_mx();
-                            List<db.sj_fybj_yzjl_cfd_mx> mxList = dbll.bSjfybjyzjlcfdmx.GetModelFilter(Czy.yhid, " and cfid='" + cfdInfo.cfid + "' and jzid='" + jbyz.jzid + "' and yzid='" + EscapeSqlLiteral(ybyz.yzid) + "' and ypmc='" + EscapeSqlLiteral(p.MedicineName) + "'");
+                            List<db.sj_fybj_yzjl_cfd_mx> mxList = dbll.bSjfybjyzjlcfdmx.GetModelFilter(Czy.yhid, " and cfid='" + cfdInfo.cfid + "' and jzid='" + jzjl.jzid + "' and yzid='" + EscapeSqlLiteral(yzjl.yzid) + "' and ypmc='" + EscapeSqlLiteral(p.MedicineName) + "'");
                             if (mxList.Count > 0)
                             {
                                 mxInfo = mxList[0];
@@ -147,9 +146,9 @@ namespace AppInterFace
                                 mxInfo.yhid = Czy.yhid;
                                 mxInfo.sjid = JImportData.GetTableid(Czy.dwid);
                                 mxInfo.cfid = cfdInfo.cfid;
-                                mxInfo.jzid = jbyz.jzid;
-                                mxInfo.yzid = ybyz.yzid;
-                                mxInfo.dwid = ybyz.dwid;
+                                mxInfo.jzid = jzjl.jzid;
+                                mxInfo.yzid = yzjl.yzid;
+                                mxInfo.dwid = yzjl.dwid;
                                 mxInfo.zt = 0;
                                 mxInfo.last_modified = DateTime.Now;
                             }
@@ -163,20 +162,20 @@ namespace AppInterFace
                             mxInfo.bzsm = p.ID;
                             if (isaddmx)
                             {
-                                _sqlArray2.Add(dbll.bSjfybjyzjlcfdmx.AddSql(mxInfo));
+                                mxSqlArray.Add(dbll.bSjfybjyzjlcfdmx.AddSql(mxInfo));
                             }
                             else
                             {
-                                _sqlArray2.Add(dbll.bSjfybjyzjlcfdmx.UpdateSql(mxInfo));
+                                mxSqlArray.Add(dbll.bSjfybjyzjlcfdmx.UpdateSql(mxInfo));
                             }
                         }
-                        DbHelper.ExecuteSqlTran(_sqlArray2);
-                        OpenIFS.MessageInfoSend(jbyz, ybyz, "处方通知");
+                        DbHelper.ExecuteSqlTran(mxSqlArray);
+                        OpenIFS.MessageInfoSend(jzjl, yzjl, "处方通知");
                         //处方回传状态写入
-                        db.sj_his_writeback HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + by.RegisterId + by.KeyValue + by.PreNo);
+                        db.sj_his_writeback HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + Pre.RegisterId + Pre.KeyValue + Pre.PreNo);
                         if (HwbModel == null)
                         {
-                            HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + by.RegisterId + by.KeyValue);
+                            HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + Pre.RegisterId + Pre.KeyValue);
                         }
                         if (HwbModel != null)
                         {
@@ -187,10 +186,10 @@ namespace AppInterFace
                     }
                     else
                     {
-                        db.sj_his_writeback HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + by.RegisterId + by.KeyValue + by.PreNo);
+                        db.sj_his_writeback HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + Pre.RegisterId + Pre.KeyValue + Pre.PreNo);
                         if (HwbModel == null)
                         {
-                            HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + by.RegisterId + by.KeyValue);
+                            HwbModel = dbll.bSjhiswriteback.GetModel(Czy.yhid, "PRE" + Pre.RegisterId + Pre.KeyValue);
                         }
                         if (HwbModel != null)
                         {
@@ -313,7 +312,7 @@ namespace AppInterFace
             catch (Exception ex)
             {
                 jObject.Add("statusCode", StatusCode._400);
-                jObject.Add("message", ex.Message.ToString());
+                jObject.Add("message", ex.Message);
             }
             return jObject;
         }
@@ -348,7 +347,7 @@ namespace AppInterFace
                                     _idc.Add("yhid", Czy.yhid);
                                     _idc.Add("jzjlList", JsonConvert.SerializeObject(jzjlList));
                                     interfaceWriteRz(Czy.yhid, Czy.dwid, setting.ioprop, setting.ioname, JsonConvert.SerializeObject(jzjlList));
-                                    JObject jObject = httpSend(setting, _idc);
+                                    httpSend(setting, _idc);
                                 }
                             }
                         }
@@ -366,7 +365,6 @@ namespace AppInterFace
         }
         #endregion
 
-        //区域代码
         #region 账户BZ包
 
         /// <summary>
@@ -395,7 +393,7 @@ namespace AppInterFace
                     JObject jObject = httpSend(ios, _idc);
                     try
                     {
-                        if (jObject["statusCode"].ToString() == "200")
+                        if (jObject["statusCode"].ToString() == StatusCode._200)
                         {
                             Model = JsonConvert.DeserializeObject<db.CreatePatiten>(jObject["data"].ToString());
                         }
@@ -406,7 +404,7 @@ namespace AppInterFace
                     }
                     catch (Exception ex)
                     {
-                        error = ex.Message.ToString();
+                        error = ex.Message;
                     }
                 }
             }
@@ -435,7 +433,7 @@ namespace AppInterFace
                     JObject jObject = httpSend(ios, _idc);
                     try
                     {
-                        if (jObject["statusCode"].ToString() == "200")
+                        if (jObject["statusCode"].ToString() == StatusCode._200)
                         {
                             jObjectResult = JArray.Parse(jObject["data"].ToString());
                         }
@@ -468,7 +466,7 @@ namespace AppInterFace
                     JObject jObject = httpSend(ios, _idc);
                     try
                     {
-                        if (jObject["statusCode"].ToString() == "200")
+                        if (jObject["statusCode"].ToString() == StatusCode._200)
                         {
                             jObjectResult = JArray.Parse(jObject["data"].ToString());
                         }
@@ -500,7 +498,7 @@ namespace AppInterFace
                     _idc.Add("type", type);
                     string res = HttpHelper.HttpPost(ios[0].ioaddress, _idc);
                     JObject jObject = JObject.Parse(res);
-                    if (jObject["statusCode"].ToString() == "200")
+                    if (jObject["statusCode"].ToString() == StatusCode._200)
                     {
                         jresult = JArray.Parse(jObject["data"].ToString());
                     }
@@ -582,7 +580,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                message = JString.ReplaceAll(ex.Message.ToString());
+                message = JString.ReplaceAll(ex.Message);
             }
             return JString.CallBackCode(status, message, "data", reVal.ToString().TrimEnd(','));
 
@@ -653,7 +651,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                message = JString.ReplaceAll(ex.Message.ToString());
+                message = JString.ReplaceAll(ex.Message);
             }
             return JString.CallBackCode(status, message, "data", reVal.ToString().TrimEnd(','));
         }
@@ -724,7 +722,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                message = JString.ReplaceAll(ex.Message.ToString());
+                message = JString.ReplaceAll(ex.Message);
             }
             return JString.CallBackCode(status, message, "data", reVal.ToString().TrimEnd(','));
         }

@@ -85,52 +85,52 @@ namespace AppInterFace
                     {
                         foreach (JObject item in Carray)
                         {
-                            Dictionary<string, string> nqdic = new Dictionary<string, string>();
-                            nqdic.Add("dwid", item["jzyyid"].ToString());
-                            nqdic.Add("dwmc", item["jzyy"].ToString());
-                            nqdic.Add("yhid", item["yhid"].ToString());
-                            JArray nqarray = new JArray();
+                            Dictionary<string, string> Parames = new Dictionary<string, string>();
+                            Parames.Add("dwid", item["jzyyid"].ToString());
+                            Parames.Add("dwmc", item["jzyy"].ToString());
+                            Parames.Add("yhid", item["yhid"].ToString());
+                            JArray arrParame = new JArray();
 
-                            JObject nqjo = new JObject();
-                            nqjo.Add("paramename", "Number");
-                            nqjo.Add("paramevalue", "");
-                            nqarray.Add(nqjo);
+                            JObject jo = new JObject();
+                            jo.Add("paramename", "Number");
+                            jo.Add("paramevalue", "");
+                            arrParame.Add(jo);
 
-                            nqjo = new JObject();
-                            nqjo.Add("paramename", "RegisterTime1");
-                            nqjo.Add("paramevalue", Convert.ToDateTime(item["jzrq"].ToString()).ToString("yyyy-MM-dd HH:mm:ss"));
-                            nqarray.Add(nqjo);
+                            jo = new JObject();
+                            jo.Add("paramename", "RegisterTime1");
+                            jo.Add("paramevalue", Convert.ToDateTime(item["jzrq"].ToString()).ToString("yyyy-MM-dd HH:mm:ss"));
+                            arrParame.Add(jo);
 
-                            nqjo = new JObject();
-                            nqjo.Add("paramename", "RegisterTime2");
-                            nqjo.Add("paramevalue", Convert.ToDateTime(item["jzrq"].ToString()).AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"));
-                            nqarray.Add(nqjo);
+                            jo = new JObject();
+                            jo.Add("paramename", "RegisterTime2");
+                            jo.Add("paramevalue", Convert.ToDateTime(item["jzrq"].ToString()).AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"));
+                            arrParame.Add(jo);
 
-                            nqjo = new JObject();
-                            nqjo.Add("paramename", "DepartmentsName");
-                            nqjo.Add("paramevalue", item["jzksmc"].ToString());
-                            nqarray.Add(nqjo);
+                            jo = new JObject();
+                            jo.Add("paramename", "DepartmentsName");
+                            jo.Add("paramevalue", item["jzksmc"].ToString());
+                            arrParame.Add(jo);
 
-                            nqjo = new JObject();
-                            nqjo.Add("paramename", "Name");
-                            nqjo.Add("paramevalue", item["xm"].ToString());
-                            nqarray.Add(nqjo);
+                            jo = new JObject();
+                            jo.Add("paramename", "Name");
+                            jo.Add("paramevalue", item["xm"].ToString());
+                            arrParame.Add(jo);
 
-                            nqjo = new JObject();
-                            nqjo.Add("paramename", "ContactID");
-                            nqjo.Add("paramevalue", item["sfz_hm"].ToString());
-                            nqarray.Add(nqjo);
+                            jo = new JObject();
+                            jo.Add("paramename", "ContactID");
+                            jo.Add("paramevalue", item["sfz_hm"].ToString());
+                            arrParame.Add(jo);
 
-                            foreach (JObject obj in nqarray)
+                            foreach (JObject obj in arrParame)
                             {
-                                nqdic.Add(obj["paramename"].ToString(), obj["paramevalue"].ToString());
+                                Parames.Add(obj["paramename"].ToString(), obj["paramevalue"].ToString());
                             }
-                            JObject ticfasbj = httpSend(iosetting, nqdic);
+                            JObject resJson = httpSend(iosetting, Parames);
                             try
                             {
-                                if (ticfasbj["statusCode"].ToString() == "200")
+                                if (resJson["statusCode"].ToString() == StatusCode._200)
                                 {
-                                    List<I_Patiens> Patiens = JsonConvert.DeserializeObject<List<I_Patiens>>(ticfasbj["data"].ToString());
+                                    List<I_Patiens> Patiens = JsonConvert.DeserializeObject<List<I_Patiens>>(resJson["data"].ToString());
                                     I_Patiens Patient = Patiens[0];
                                     string _ghid = Patient.RegisterId;
                                     string _patientid = Patient.PatientID;
@@ -250,7 +250,7 @@ namespace AppInterFace
             }
 
             JObject JO = new JObject();
-            JObject XY = new JObject();
+            JObject data = new JObject();
 
             try
             {
@@ -270,24 +270,24 @@ namespace AppInterFace
                 {
                     foreach (JObject item in Carray)
                     {
-                        XY = item;
+                        data = item;
                         break;
                     }
-                    JO.Add("statusCode", "200");
+                    JO.Add("statusCode", StatusCode._200);
                     JO.Add("message", "孕产妇的围产保健信息获取成功");
                 }
                 else
                 {
-                    JO.Add("statusCode", "400");
+                    JO.Add("statusCode", StatusCode._400);
                     JO.Add("message", "未找到孕产妇的围产保健信息");
                 }
             }
             catch (Exception ex)
             {
-                JO.Add("statusCode", "400");
-                JO.Add("message", ex.Message.ToString());
+                JO.Add("statusCode", StatusCode._400);
+                JO.Add("message", ex.Message);
             }
-            JO.Add("data", XY);
+            JO.Add("data", data);
             return Newtonsoft.Json.JsonConvert.SerializeObject(JO);
         }
 
@@ -299,7 +299,7 @@ namespace AppInterFace
         public static string BZ_IO_FYBJSQD(HttpRequest res)
         {
             JObject JO = new JObject();
-            JObject XY = new JObject();
+            JObject data = new JObject();
             try
             {
                 string yhid = res["yhid"].ToString();
@@ -307,12 +307,12 @@ namespace AppInterFace
                 sj_fybj_sqd sqdModel = bSjfybjsqd.GetModel(yhid, sqdh);
                 if (sqdModel != null)
                 {
-                    XY.Add("No", sqdModel.sqdh);
-                    XY.Add("Title", sqdModel.sqdmc);
-                    XY.Add("DepartmentName", sqdModel.ksmc);
-                    XY.Add("Date", sqdModel.sqrq.ToString("yyyy-MM-dd"));
-                    XY.Add("Type", sqdModel.sqdlx);
-                    XY.Add("Doctor", sqdModel.sqr);
+                    data.Add("No", sqdModel.sqdh);
+                    data.Add("Title", sqdModel.sqdmc);
+                    data.Add("DepartmentName", sqdModel.ksmc);
+                    data.Add("Date", sqdModel.sqrq.ToString("yyyy-MM-dd"));
+                    data.Add("Type", sqdModel.sqdlx);
+                    data.Add("Doctor", sqdModel.sqr);
                     string age;
                     int ccyl;
                     string csnldw;
@@ -320,10 +320,10 @@ namespace AppInterFace
                     if (grxxModel != null)
                     {
                         JString.GetYzNlYl("nl", grxxModel.csrq, sqdModel.sqrq, out age, out ccyl, out csnldw);
-                        XY.Add("Name", grxxModel.xm);
-                        XY.Add("BirthDate", grxxModel.csrq.ToString("yyyy-MM-dd"));
-                        XY.Add("Age", age);
-                        XY.Add("Sex", "女");
+                        data.Add("Name", grxxModel.xm);
+                        data.Add("BirthDate", grxxModel.csrq.ToString("yyyy-MM-dd"));
+                        data.Add("Age", age);
+                        data.Add("Sex", "女");
                     }
                     else
                     {
@@ -331,33 +331,33 @@ namespace AppInterFace
                         if (ar_grxxModel != null)
                         {
                             JString.GetYzNlYl("nl", ar_grxxModel.csrq, sqdModel.sqrq, out age, out ccyl, out csnldw);
-                            XY.Add("Name", ar_grxxModel.xm);
-                            XY.Add("BirthDate", ar_grxxModel.csrq.ToString("yyyy-MM-dd"));
-                            XY.Add("Age", age);
-                            XY.Add("Sex", "男");
+                            data.Add("Name", ar_grxxModel.xm);
+                            data.Add("BirthDate", ar_grxxModel.csrq.ToString("yyyy-MM-dd"));
+                            data.Add("Age", age);
+                            data.Add("Sex", "男");
                         }
                     }
 
                     JArray CArray = DbHelper.QueryArr("select yzmc as itemName,zxksmc as DepartMent from " + DbHelper._DM + ".dbo.vw_xtgl_fybj_sqdmx where dwid='" + sqdModel.dwid + "' and yhid='" + sqdModel.yhid + "' and sqdid='" + sqdModel.sqddm + "'");
-                    XY.Add("Items", CArray);
-                    JO.Add("statusCode", "200");
+                    data.Add("Items", CArray);
+                    JO.Add("statusCode", StatusCode._200);
                     JO.Add("message", "申请单信息获取成功");
                 }
                 else
                 {
                     JO = new JObject();
-                    JO.Add("statusCode", "400");
+                    JO.Add("statusCode", StatusCode._400);
                     JO.Add("message", "未找到申请单信息");
                 }
             }
             catch (Exception ex)
             {
                 JO = new JObject();
-                JO.Add("statusCode", "400");
-                JO.Add("message", ex.Message.ToString());
+                JO.Add("statusCode", StatusCode._400);
+                JO.Add("message", ex.Message);
             }
 
-            JO.Add("data", XY);
+            JO.Add("data", data);
             return Newtonsoft.Json.JsonConvert.SerializeObject(JO);
         }
         #endregion
@@ -496,7 +496,7 @@ namespace AppInterFace
                         Param.Add("vStandbyOne", "");
                         Param.Add("vStandbyTwo", "");
                         JObject jo = httpSend(iosetting, Param);
-                        if (jo["statusCode"].ToString() == "200")
+                        if (jo["statusCode"].ToString() == StatusCode._200)
                         {
                             return jo["message"].ToString();
                         }
@@ -558,8 +558,7 @@ namespace AppInterFace
             {
                 bRzexcption.WriteExcption("BZ_IO_FREEDATAWRITEBACK", ee, Czy);
             }
-            string backstr = "回写接口触发完成";
-            return backstr;
+            return "回写接口触发完成";
         }
 
         /// <summary>
@@ -680,50 +679,50 @@ namespace AppInterFace
                     foreach (ObjLisMx hyjgmxModel in lisModel.LisMx)
                     {
                         bool mxNewAdd = true;
-                        sj_fybj_yzjl_hyjc_mx kxmModel = new sj_fybj_yzjl_hyjc_mx();
+                        sj_fybj_yzjl_hyjc_mx mxModel = new sj_fybj_yzjl_hyjc_mx();
                         List<sj_fybj_yzjl_hyjc_mx> mxList = bSjfybjyzjlhyjcmx.GetModelFilter(Czy.yhid, " and hyid='" + EscapeSqlLiteral(hyModel.hyid) + "' and jzid='" + EscapeSqlLiteral(_jzjl.jzid) + "' and yzid='" + EscapeSqlLiteral(yzModel.yzid) + "' and xmmc='" + EscapeSqlLiteral(hyjgmxModel.IndicatorName) + "'");
                         if (mxList.Count > 0)
                         {
-                            kxmModel = mxList[0];
+                            mxModel = mxList[0];
                             //日志
-                            sqlListrz.Add(bRzsjfybjyzjlhyjcmx.WrieteRzSql(kxmModel, Czy, "edit", "化验指标更新"));
+                            sqlListrz.Add(bRzsjfybjyzjlhyjcmx.WrieteRzSql(mxModel, Czy, "edit", "化验指标更新"));
                             mxNewAdd = false;
                         }
                         else
                         {
-                            kxmModel.yhid = hyModel.yhid;
-                            kxmModel.sjid = Guid.NewGuid().ToString("N");
-                            kxmModel.hyid = hyModel.hyid;
-                            kxmModel.jzid = hyModel.jzid;
-                            kxmModel.yzid = hyModel.yzid;
-                            kxmModel.zt = 0;
-                            kxmModel.dwid = Czy.dwid;
+                            mxModel.yhid = hyModel.yhid;
+                            mxModel.sjid = Guid.NewGuid().ToString("N");
+                            mxModel.hyid = hyModel.hyid;
+                            mxModel.jzid = hyModel.jzid;
+                            mxModel.yzid = hyModel.yzid;
+                            mxModel.zt = 0;
+                            mxModel.dwid = Czy.dwid;
                         }
                         dm_xtgl_hyjcxm jcxmModel = bDmxtgljczbys.GetLisBzMode(hyModel.yhid, hyModel.dwid, "化验", lisModel.InstrumentName, hyjgmxModel.IndicatorName, hyjgmxModel.IndicatorCode);
                         if (jcxmModel != null)
                         {
-                            kxmModel.xmmc = jcxmModel.mc;
-                            kxmModel.ywsx = jcxmModel.ywsx;
+                            mxModel.xmmc = jcxmModel.mc;
+                            mxModel.ywsx = jcxmModel.ywsx;
                         }
                         else
                         {
-                            kxmModel.xmmc = hyjgmxModel.IndicatorName;
-                            kxmModel.ywsx = hyjgmxModel.IndicatorCode;
+                            mxModel.xmmc = hyjgmxModel.IndicatorName;
+                            mxModel.ywsx = hyjgmxModel.IndicatorCode;
                         }
-                        kxmModel.jg = hyjgmxModel.Result;
-                        kxmModel.pj = hyjgmxModel.Evaluate;
-                        kxmModel.ckbz = hyjgmxModel.Standard;
-                        kxmModel.xh = hyjgmxModel.No;
-                        kxmModel.last_modified = DateTime.Now;
+                        mxModel.jg = hyjgmxModel.Result;
+                        mxModel.pj = hyjgmxModel.Evaluate;
+                        mxModel.ckbz = hyjgmxModel.Standard;
+                        mxModel.xh = hyjgmxModel.No;
+                        mxModel.last_modified = DateTime.Now;
                         if (mxNewAdd)
                         {
-                            mxsqlList.Add(bSjfybjyzjlhyjcmx.AddSql(kxmModel));
+                            mxsqlList.Add(bSjfybjyzjlhyjcmx.AddSql(mxModel));
                         }
                         else
                         {
-                            mxsqlList.Add(bSjfybjyzjlhyjcmx.UpdateSql(kxmModel));
+                            mxsqlList.Add(bSjfybjyzjlhyjcmx.UpdateSql(mxModel));
                         }
-                        if ((kxmModel.pj == "↑" || kxmModel.pj == "↓") && hyjg == "未见异常")
+                        if ((mxModel.pj == "↑" || mxModel.pj == "↓") && hyjg == "未见异常")
                         {
                             hyjg = "异常";
                         }

@@ -54,12 +54,12 @@ namespace AppInterFace
                         dataRow["value"] = sex;
                         dataRow["unit"] = string.Empty;
                         tempparams.Add(dataRow);
-                        int totalMonters = birthAge.year * 12 + birthAge.month;
+                        int totalMonths = birthAge.year * 12 + birthAge.month;
                         dataRow = dtParmars.NewRow();
                         dataRow["gaid"] = dr["gaid"].ToString();
                         dataRow["code"] = "age";
-                        dataRow["value"] = totalMonters > 72 ? birthAge.year : totalMonters > 0 ? totalMonters : birthAge.day;
-                        dataRow["unit"] = totalMonters > 72 ? "year" : totalMonters > 0 ? "month" : "day";
+                        dataRow["value"] = totalMonths > 72 ? birthAge.year : totalMonths > 0 ? totalMonths : birthAge.day;
+                        dataRow["unit"] = totalMonths > 72 ? "year" : totalMonths > 0 ? "month" : "day";
                         tempparams.Add(dataRow);
                         //孕产妇基础属性
                         if (tsrq == "孕妇" || tsrq == "产妇")

@@ -39,7 +39,7 @@ namespace AppInterFace
                     JObject res = httpSend(ioSetting, Parames);
                     try
                     {
-                        if (res["statusCode"].ToString() == "200")
+                        if (res["statusCode"].ToString() == StatusCode._200)
                         {
                             DataPatiens = JsonConvert.DeserializeObject<List<I_Patiens>>(res["data"].ToString());
                         }
@@ -58,7 +58,7 @@ namespace AppInterFace
         /// </summary>
         public static string BZ_IO_WriteBack(HttpRequest res)
         {
-            string statusCode = "400";
+            string statusCode = StatusCode._400;
             string message = string.Empty;
             JObject resJson = new JObject();
             JArray arrErr = new JArray();
@@ -104,7 +104,7 @@ namespace AppInterFace
                         }
                     }
                     JDBGeneral.DbHelper.ExecuteSqlTran(SqlArray);
-                    statusCode = "200";
+                    statusCode = StatusCode._200;
                     message = "数据处理完成";
                     if (arrErr.Count > 0)
                     {
@@ -116,7 +116,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                message = ex.Message.ToString();
+                message = ex.Message;
             }
             resJson.Add("statusCode", statusCode);
             resJson.Add("message", message);
@@ -126,11 +126,9 @@ namespace AppInterFace
 
         public static void BZ_IO_WriteResult(HttpRequest res, string yhid, string dwid)
         {
-            string yhidd = string.IsNullOrEmpty(yhid) == true ? res["yhid"] : yhid;
-            string dwidd = string.IsNullOrEmpty(dwid) == true ? res["dwid"] : dwid;
             loginCzy Czy = new loginCzy();
-            Czy.dwid = dwidd;
-            Czy.yhid = yhidd;
+            Czy.dwid = string.IsNullOrEmpty(dwid) ? res["dwid"] : dwid;
+            Czy.yhid = string.IsNullOrEmpty(yhid) ? res["yhid"] : yhid;
             Czy.czyid = "BZ_IO_WriteResult";
             Czy.xm = "IO";
             Task task = new Task(() =>
@@ -142,7 +140,7 @@ namespace AppInterFace
                     Parames.Add("dwmc", Czy.dwmc);
                     Parames.Add("yhid", Czy.yhid);
                     dm_xtgl_iosetting ioSetting = ioSettingLoad(Czy, "http", "HisResultLoad", "通用结果提取接口");
-                    JObject resWrite = httpSend(ioSetting, Parames);
+                    httpSend(ioSetting, Parames);
                 }
                 catch (Exception ex)
                 {
@@ -169,7 +167,7 @@ namespace AppInterFace
                 try
                 {
                     JObject resJson = JObject.Parse(resultData);
-                    if (resJson["statusCode"].ToString() == "200")
+                    if (resJson["statusCode"].ToString() == StatusCode._200)
                     {
                         switch (DataType)
                         {

@@ -48,7 +48,7 @@ namespace AppInterFace
                         { "content",obj.content+ footword},
                         { "sendTime", "" } };
                             JObject gmsretobj = httpSend(settings[0], dictionary);
-                            if (gmsretobj["statusCode"].ToString() == "200")
+                            if (gmsretobj["statusCode"].ToString() == StatusCode._200)
                             {
                                 if (!string.IsNullOrEmpty(obj.key) && !string.IsNullOrEmpty(obj.dyb))
                                 {
@@ -100,7 +100,7 @@ namespace AppInterFace
             catch (Exception ex)
             {
                 jobj.Add("statusCode", StatusCode._400);
-                jobj.Add("message", ex.Message.ToString());
+                jobj.Add("message", ex.Message);
             }
             return jobj;
         }

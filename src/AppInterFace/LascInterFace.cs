@@ -30,7 +30,7 @@ namespace AppInterFace
             Czy.xm = "interface";
             //提交数据结果
             var ArrResult = JArray.Parse(res["resultData"]);
-            var nSwab = new System.Threading.Tasks.Task(() => {
+            var task = new System.Threading.Tasks.Task(() => {
                 try
                 {
                     if (ArrResult.Count > 0)
@@ -63,7 +63,7 @@ namespace AppInterFace
                     dbll.bRzexcption.WriteExcption("BZ_IO_LisAutoWrite", err, Czy);
                 }
             });
-            nSwab.Start();
+            task.Start();
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace AppInterFace
             }
             catch (Exception err)
             {
-                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "HPV写入异常:" + err.Message.ToString());
+                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "HPV写入异常:" + err.Message);
             }
         }
 
@@ -344,7 +344,7 @@ namespace AppInterFace
             }
             catch (Exception err)
             {
-                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "宫颈细胞写入异常信息：" + err.Message.ToString());
+                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "宫颈细胞写入异常信息：" + err.Message);
             }
         }
 
@@ -438,7 +438,7 @@ namespace AppInterFace
                 #region 最终诊断
 
                 ret = new System.Collections.ArrayList();
-                var clmodelsat = false;
+                var zdjlIsNew = false;
                 var zdjl_model = bSjlascgjazdjl.GetModel(Czy.yhid, scdj.djid);
                 if (zdjl_model == null)
                 {
@@ -447,7 +447,7 @@ namespace AppInterFace
                     zdjl_model.djid = scdj.djid;
                     zdjl_model.dwid = Czy.dwid;
                     zdjl_model.zt = 0;
-                    clmodelsat = true;
+                    zdjlIsNew = true;
                 }
                 else
                 {
@@ -486,7 +486,7 @@ namespace AppInterFace
                 }
                 if (string.IsNullOrEmpty(showmsg))
                 {
-                    if (clmodelsat)
+                    if (zdjlIsNew)
                     {
                         ret.Add(bSjlascgjazdjl.AddSql(zdjl_model));
                         ListRz.Add(bRzsjlascgjazdjl.WrieteRzSql(zdjl_model, Czy, "add", "最终诊断数据新增"));
@@ -531,7 +531,7 @@ namespace AppInterFace
             }
             catch (Exception err)
             {
-                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "组织病理写入异常:" + err.Message.ToString());
+                LogWrite.LogStreamWrite("LASC_AUTO_DATA【" + System.DateTime.Now.ToString("yyyyMMdd") + "】", "两癌筛查结果参数", "组织病理写入异常:" + err.Message);
             }
         }
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Web;
+using JGeneral;
 
 namespace AppInterFace
 {
@@ -25,7 +26,7 @@ namespace AppInterFace
             string result = string.Empty;
             JObject jObjstate = new JObject();
            
-            string statusCode = "400";
+            string statusCode = StatusCode._400;
             try
             {
                 Dictionary<string, string> obj = new Dictionary<string, string>();
@@ -35,7 +36,7 @@ namespace AppInterFace
                 obj.Add("czyid", res["czyid"]);
                 obj.Add("czyksid", res["czyksid"]);
               
-                Dictionary<string, string> MyObj = (Dictionary<string, string>)Newtonsoft.Json.JsonConvert.DeserializeObject(reschar, typeof(Dictionary<string, string>));
+                Dictionary<string, string> MyObj = JsonConvert.DeserializeObject<Dictionary<string, string>>(reschar);
                 foreach (KeyValuePair<string, string> str in MyObj)
                 {
                     try
@@ -197,7 +198,7 @@ namespace AppInterFace
                 }
                 else
                 {
-                    statusCode = "400";
+                    statusCode = StatusCode._400;
                     string message = "数据回写失败";
                     jObjstate.Add("message", message);
                     jObjstate.Add("statusCode", statusCode);
@@ -207,7 +208,7 @@ namespace AppInterFace
             catch (Exception ex)
             {
                 dbll.bRzexcption.WriteExcption("BZ_IO_SolnonoWrite", ex, null);
-                string ErrMsg = ex.Message.ToString();
+                string ErrMsg = ex.Message;
                 jObjstate.Add("message", ErrMsg);
                 jObjstate.Add("statusCode", statusCode);
             }
@@ -225,7 +226,7 @@ namespace AppInterFace
             string result = string.Empty;
             JObject jObjstate = new JObject();
 
-            string statusCode = "400";
+            string statusCode = StatusCode._400;
             try
             {
                 Dictionary<string, string> obj = new Dictionary<string, string>();
@@ -235,7 +236,7 @@ namespace AppInterFace
                 obj.Add("czyid", res["czyid"]);
                 obj.Add("czyksid", res["czyksid"]);
 
-                Dictionary<string, string> MyObj = (Dictionary<string, string>)Newtonsoft.Json.JsonConvert.DeserializeObject(reschar, typeof(Dictionary<string, string>));
+                Dictionary<string, string> MyObj = JsonConvert.DeserializeObject<Dictionary<string, string>>(reschar);
                 foreach (KeyValuePair<string, string> str in MyObj)
                 {
                     try
@@ -305,7 +306,7 @@ namespace AppInterFace
                 }
                 else
                 {
-                    statusCode = "400";
+                    statusCode = StatusCode._400;
                     string message = "数据回写失败";
                     jObjstate.Add("message", message);
                     jObjstate.Add("statusCode", statusCode);
@@ -316,7 +317,7 @@ namespace AppInterFace
             catch (Exception ex)
             {
                 dbll.bRzexcption.WriteExcption("BZ_IO_SolnonoWrite", ex, null);
-                string ErrMsg = ex.Message.ToString();
+                string ErrMsg = ex.Message;
                 jObjstate.Add("message", ErrMsg);
                 jObjstate.Add("statusCode", statusCode);
             }

@@ -39,7 +39,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
             return _json.ToString().TrimEnd(',');
         }
@@ -75,7 +75,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
             return JString.CallBackCode(strCode, strMsg, "data", _json.ToString().TrimEnd(','));
         }
@@ -104,7 +104,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
             return _json.ToString().TrimEnd(',');
         }
@@ -185,7 +185,7 @@ namespace AppInterFace
             }
             catch (Exception ex)
             {
-                strMsg = JString.ReplaceAll(ex.Message.ToString());
+                strMsg = JString.ReplaceAll(ex.Message);
             }
             return JString.CallBackCode(strCode, strMsg, "data", _json.ToString().TrimEnd(','));
         }
@@ -253,7 +253,7 @@ namespace AppInterFace
             catch (Exception ex)
             {
                 sbackJson.Add("statusCode", StatusCode._400);
-                sbackJson.Add("message", ex.Message.ToString());
+                sbackJson.Add("message", ex.Message);
             }
             return sbackJson;
         }
