@@ -583,7 +583,7 @@ namespace AppInterFace
                     {
                         daid = _daid.ToString();
                     }
-                    mode = bSjfybjjzjl.jzjlSearch(Czy, lisobj.PatientID, lisobj.RegisterId, lisobj.Number, _dyb, _dybid, daid.ToString());
+                    mode = bSjfybjjzjl.jzjlSearch(Czy, lisobj.PatientID, lisobj.RegisterId, lisobj.Number, _dyb, _dybid, daid);
                     if (mode != null)
                     {
                         jzid = mode.jzid;

@@ -911,112 +911,112 @@ namespace AppInterFace
             #endregion
 
             #region 新生儿
-            JArray csevoList = JArray.Parse(Obj["childrenList"].ToString());
+            JArray xsedjList = JArray.Parse(Obj["childrenList"].ToString());
             int xh = 1;
-            foreach (JObject item in csevoList)
+            foreach (JObject item in xsedjList)
             {
                 // Newborns are keyed by the hospital's child id, and existing ones are skipped. tc
                 // is the birth order among newly added children only, so it starts at 1 on each
                 // call.
-                sj_ycf_ck_xsedj modelCkcsevo = bSjycfckxsedj.GetModel(yhid, item["childrenId"].ToString());
-                if (modelCkcsevo == null)
+                sj_ycf_ck_xsedj modelCkxsedj = bSjycfckxsedj.GetModel(yhid, item["childrenId"].ToString());
+                if (modelCkxsedj == null)
                 {
-                    modelCkcsevo = new sj_ycf_ck_xsedj();
-                    modelCkcsevo.yhid = yhid;
-                    modelCkcsevo.etid = item["childrenId"].ToString();
-                    modelCkcsevo.ckid = modelRyddj.ckid;
-                    modelCkcsevo.tc = xh;
+                    modelCkxsedj = new sj_ycf_ck_xsedj();
+                    modelCkxsedj.yhid = yhid;
+                    modelCkxsedj.etid = item["childrenId"].ToString();
+                    modelCkxsedj.ckid = modelRyddj.ckid;
+                    modelCkxsedj.tc = xh;
 
-                    modelCkcsevo.xm = item["childrenName"] == null ? modelCkcsevo.xm : Convert.ToString(item["childrenName"]);
-                    modelCkcsevo.xb = item["sex"] == null ? modelCkcsevo.xb : Convert.ToString(item["sex"]);
+                    modelCkxsedj.xm = item["childrenName"] == null ? modelCkxsedj.xm : Convert.ToString(item["childrenName"]);
+                    modelCkxsedj.xb = item["sex"] == null ? modelCkxsedj.xb : Convert.ToString(item["sex"]);
                     // An empty birth time falls back to the delivery time, and the gestational age
                     // at birth is copied from the delivery record.
-                    modelCkcsevo.cssj = string.IsNullOrEmpty(item["birthTime"].ToString()) ? modelJbzl.ckdj_fmrq : Convert.ToDateTime(item["birthTime"].ToString());
-                    modelCkcsevo.csyz = modelCkfmdj.fmyz;
-                    modelCkcsevo.csyz2 = modelCkfmdj.fmyz2;
-                    modelCkcsevo.jkzk = item["healtState"].ToString();
-                    modelCkcsevo.sc = item["childLength"] != null && !string.IsNullOrEmpty(item["childLength"].ToString()) ? Convert.ToDecimal(item["childLength"]) : modelCkcsevo.sc;
-                    modelCkcsevo.tz = item["childWeight"] != null && !string.IsNullOrEmpty(item["childWeight"].ToString()) ? Convert.ToDecimal(item["childWeight"]) : modelCkcsevo.tz;
-                    modelCkcsevo.tw = item["headCir"] != null && !string.IsNullOrEmpty(item["headCir"].ToString()) ? Convert.ToDecimal(item["headCir"]) : modelCkcsevo.tw;
+                    modelCkxsedj.cssj = string.IsNullOrEmpty(item["birthTime"].ToString()) ? modelJbzl.ckdj_fmrq : Convert.ToDateTime(item["birthTime"].ToString());
+                    modelCkxsedj.csyz = modelCkfmdj.fmyz;
+                    modelCkxsedj.csyz2 = modelCkfmdj.fmyz2;
+                    modelCkxsedj.jkzk = item["healtState"].ToString();
+                    modelCkxsedj.sc = item["childLength"] != null && !string.IsNullOrEmpty(item["childLength"].ToString()) ? Convert.ToDecimal(item["childLength"]) : modelCkxsedj.sc;
+                    modelCkxsedj.tz = item["childWeight"] != null && !string.IsNullOrEmpty(item["childWeight"].ToString()) ? Convert.ToDecimal(item["childWeight"]) : modelCkxsedj.tz;
+                    modelCkxsedj.tw = item["headCir"] != null && !string.IsNullOrEmpty(item["headCir"].ToString()) ? Convert.ToDecimal(item["headCir"]) : modelCkxsedj.tw;
 
-                    modelCkcsevo.ks = item["cry"].ToString();
-                    modelCkcsevo.hx = item["breath"].ToString();
-                    modelCkcsevo.yan = item["eyes"].ToString();
-                    modelCkcsevo.yan_ycqk = item["eyesInfo"].ToString();
-                    modelCkcsevo.er = item["ear"].ToString();
-                    modelCkcsevo.er_ycqk = item["earInfo"].ToString();
-                    modelCkcsevo.bi = item["nose"].ToString();
-                    modelCkcsevo.bi_ycqk = item["noseInfo"].ToString();
-                    modelCkcsevo.cun = item["lip"].ToString();
-                    modelCkcsevo.cun_ycqk = item["lipInfo"].ToString();
-                    modelCkcsevo.she = item["tongue"].ToString();
-                    modelCkcsevo.she_ycqk = item["tongueInfo"].ToString();
-                    modelCkcsevo.kq = item["oralCavity"].ToString();
-                    modelCkcsevo.kq_ycqk = item["oralCavityInfo"].ToString();
-                    modelCkcsevo.jin = item["neck"].ToString();
-                    modelCkcsevo.jin_ycqk = item["neckInfo"].ToString();
-                    modelCkcsevo.sz = item["limb"].ToString();
-                    modelCkcsevo.sz_ycqk = item["limbInfo"].ToString();
-                    modelCkcsevo.gm = item["anus"].ToString();
-                    modelCkcsevo.gm_ycqk = item["anusInfo"].ToString();
-                    modelCkcsevo.szq = item["genitals"].ToString();
-                    modelCkcsevo.szq_ycqk = item["genitalsInfo"].ToString();
-                    modelCkcsevo.qdrj = item["aroundNeck"].ToString();
-                    modelCkcsevo.qdrj_zs = item["aroundNumber"] != null && !string.IsNullOrEmpty(item["aroundNumber"].ToString()) ? Convert.ToDecimal(item["aroundNumber"]) : modelCkcsevo.qdrj_zs;
-                    modelCkcsevo.qdqk = item["umbilicalCord"].ToString();
-                    modelCkcsevo.qd_cd = item["umbilicalCordLen"] != null && !string.IsNullOrEmpty(item["umbilicalCordLen"].ToString()) ? Convert.ToDecimal(item["umbilicalCordLen"]) : modelCkcsevo.qd_cd;
-                    modelCkcsevo.qd_fz = item["umbilicalCordAttach"].ToString();
-                    modelCkcsevo.qd_jj = item["umbilicalCordTubercle"].ToString();
-                    modelCkcsevo.qd_tc = item["umbilicalCordProlapse"].ToString();
-                    modelCkcsevo.tf = item["meconium"].ToString();
-                    modelCkcsevo.sggz = item["clavicleFracture"].ToString();
-                    modelCkcsevo.dyyf = item["eyedrop"].ToString();
-                    modelCkcsevo.yhr = string.IsNullOrEmpty(item["protector"].ToString()) ? "产科医生" : item["protector"].ToString();
-                    modelCkcsevo.yhrid = string.IsNullOrEmpty(item["protector"].ToString()) ? "产科医生" : item["protector"].ToString();
+                    modelCkxsedj.ks = item["cry"].ToString();
+                    modelCkxsedj.hx = item["breath"].ToString();
+                    modelCkxsedj.yan = item["eyes"].ToString();
+                    modelCkxsedj.yan_ycqk = item["eyesInfo"].ToString();
+                    modelCkxsedj.er = item["ear"].ToString();
+                    modelCkxsedj.er_ycqk = item["earInfo"].ToString();
+                    modelCkxsedj.bi = item["nose"].ToString();
+                    modelCkxsedj.bi_ycqk = item["noseInfo"].ToString();
+                    modelCkxsedj.cun = item["lip"].ToString();
+                    modelCkxsedj.cun_ycqk = item["lipInfo"].ToString();
+                    modelCkxsedj.she = item["tongue"].ToString();
+                    modelCkxsedj.she_ycqk = item["tongueInfo"].ToString();
+                    modelCkxsedj.kq = item["oralCavity"].ToString();
+                    modelCkxsedj.kq_ycqk = item["oralCavityInfo"].ToString();
+                    modelCkxsedj.jin = item["neck"].ToString();
+                    modelCkxsedj.jin_ycqk = item["neckInfo"].ToString();
+                    modelCkxsedj.sz = item["limb"].ToString();
+                    modelCkxsedj.sz_ycqk = item["limbInfo"].ToString();
+                    modelCkxsedj.gm = item["anus"].ToString();
+                    modelCkxsedj.gm_ycqk = item["anusInfo"].ToString();
+                    modelCkxsedj.szq = item["genitals"].ToString();
+                    modelCkxsedj.szq_ycqk = item["genitalsInfo"].ToString();
+                    modelCkxsedj.qdrj = item["aroundNeck"].ToString();
+                    modelCkxsedj.qdrj_zs = item["aroundNumber"] != null && !string.IsNullOrEmpty(item["aroundNumber"].ToString()) ? Convert.ToDecimal(item["aroundNumber"]) : modelCkxsedj.qdrj_zs;
+                    modelCkxsedj.qdqk = item["umbilicalCord"].ToString();
+                    modelCkxsedj.qd_cd = item["umbilicalCordLen"] != null && !string.IsNullOrEmpty(item["umbilicalCordLen"].ToString()) ? Convert.ToDecimal(item["umbilicalCordLen"]) : modelCkxsedj.qd_cd;
+                    modelCkxsedj.qd_fz = item["umbilicalCordAttach"].ToString();
+                    modelCkxsedj.qd_jj = item["umbilicalCordTubercle"].ToString();
+                    modelCkxsedj.qd_tc = item["umbilicalCordProlapse"].ToString();
+                    modelCkxsedj.tf = item["meconium"].ToString();
+                    modelCkxsedj.sggz = item["clavicleFracture"].ToString();
+                    modelCkxsedj.dyyf = item["eyedrop"].ToString();
+                    modelCkxsedj.yhr = string.IsNullOrEmpty(item["protector"].ToString()) ? "产科医生" : item["protector"].ToString();
+                    modelCkxsedj.yhrid = string.IsNullOrEmpty(item["protector"].ToString()) ? "产科医生" : item["protector"].ToString();
 
                     // Apgar
-                    modelCkcsevo.aspf_1 = item["aspf_1"] != null && !string.IsNullOrEmpty(item["aspf_1"].ToString()) ? Convert.ToByte(item["aspf_1"]) : Convert.ToByte(10);
-                    modelCkcsevo.aspf_5 = item["aspf_5"] != null && !string.IsNullOrEmpty(item["aspf_5"].ToString()) ? Convert.ToByte(item["aspf_5"]) : Convert.ToByte(10);
-                    modelCkcsevo.aspf_10 = item["apgar_10"] != null && !string.IsNullOrEmpty(item["apgar_10"].ToString()) ? Convert.ToByte(item["apgar_10"]) : Convert.ToByte(10);
-                    modelCkcsevo.aspf_zf = Convert.ToByte(modelCkcsevo.aspf_1 + modelCkcsevo.aspf_5 + modelCkcsevo.aspf_10);
-                    modelCkcsevo.xsezx = item["asphyxia"].ToString() == "是" ? true : false;
-                    modelCkcsevo.kjm = item["bcg"].ToString();
-                    if (modelCkcsevo.kjm == "已接种")
+                    modelCkxsedj.aspf_1 = item["aspf_1"] != null && !string.IsNullOrEmpty(item["aspf_1"].ToString()) ? Convert.ToByte(item["aspf_1"]) : Convert.ToByte(10);
+                    modelCkxsedj.aspf_5 = item["aspf_5"] != null && !string.IsNullOrEmpty(item["aspf_5"].ToString()) ? Convert.ToByte(item["aspf_5"]) : Convert.ToByte(10);
+                    modelCkxsedj.aspf_10 = item["apgar_10"] != null && !string.IsNullOrEmpty(item["apgar_10"].ToString()) ? Convert.ToByte(item["apgar_10"]) : Convert.ToByte(10);
+                    modelCkxsedj.aspf_zf = Convert.ToByte(modelCkxsedj.aspf_1 + modelCkxsedj.aspf_5 + modelCkxsedj.aspf_10);
+                    modelCkxsedj.xsezx = item["asphyxia"].ToString() == "是" ? true : false;
+                    modelCkxsedj.kjm = item["bcg"].ToString();
+                    if (modelCkxsedj.kjm == "已接种")
                     {
-                        modelCkcsevo.kjm_jzsj = item["bcgDate"] != null && !string.IsNullOrEmpty(item["bcgDate"].ToString()) ? Convert.ToDateTime(item["bcgDate"]) : modelCkcsevo.ygmyqdb_jzsj;
-                        modelCkcsevo.kjm_jzjl = item["bcgValue"] != null && !string.IsNullOrEmpty(item["bcgValue"].ToString()) ? Convert.ToDecimal(item["bcgValue"]) : modelCkcsevo.ygmyqdb_jzjl;
+                        modelCkxsedj.kjm_jzsj = item["bcgDate"] != null && !string.IsNullOrEmpty(item["bcgDate"].ToString()) ? Convert.ToDateTime(item["bcgDate"]) : modelCkxsedj.ygmyqdb_jzsj;
+                        modelCkxsedj.kjm_jzjl = item["bcgValue"] != null && !string.IsNullOrEmpty(item["bcgValue"].ToString()) ? Convert.ToDecimal(item["bcgValue"]) : modelCkxsedj.ygmyqdb_jzjl;
                     }
-                    modelCkcsevo.ygmyqdb = item["hbig"].ToString();
-                    if (modelCkcsevo.ygmyqdb == "已接种")
+                    modelCkxsedj.ygmyqdb = item["hbig"].ToString();
+                    if (modelCkxsedj.ygmyqdb == "已接种")
                     {
-                        modelCkcsevo.ygmyqdb_jzsj = item["hbigDate"] != null && !string.IsNullOrEmpty(item["hbigDate"].ToString()) ? Convert.ToDateTime(item["hbigDate"]) : modelCkcsevo.ygmyqdb_jzsj;
-                        modelCkcsevo.ygmyqdb_jzjl = item["hbigValue"] != null && !string.IsNullOrEmpty(item["hbigValue"].ToString()) ? Convert.ToDecimal(item["hbigValue"]) : modelCkcsevo.ygmyqdb_jzjl;
+                        modelCkxsedj.ygmyqdb_jzsj = item["hbigDate"] != null && !string.IsNullOrEmpty(item["hbigDate"].ToString()) ? Convert.ToDateTime(item["hbigDate"]) : modelCkxsedj.ygmyqdb_jzsj;
+                        modelCkxsedj.ygmyqdb_jzjl = item["hbigValue"] != null && !string.IsNullOrEmpty(item["hbigValue"].ToString()) ? Convert.ToDecimal(item["hbigValue"]) : modelCkxsedj.ygmyqdb_jzjl;
                     }
 
 
-                    modelCkcsevo.csqx = false;
-                    modelCkcsevo.fsqj = false;
-                    modelCkcsevo.csjj = item["birthOutcome"].ToString();
-                    modelCkcsevo.zz = item["referral"].ToString();
+                    modelCkxsedj.csqx = false;
+                    modelCkxsedj.fsqj = false;
+                    modelCkxsedj.csjj = item["birthOutcome"].ToString();
+                    modelCkxsedj.zz = item["referral"].ToString();
                     // Any outcome other than live birth marks the newborn as deceased.
-                    modelCkcsevo.xsesw = item["birthOutcome"].ToString() == "活产" ? false : true; ;
+                    modelCkxsedj.xsesw = item["birthOutcome"].ToString() == "活产" ? false : true; ;
 
-                    modelCkcsevo.jlsj = modelCkcsevo.cssj;
-                    modelCkcsevo.jlr = "产科医生";
-                    modelCkcsevo.jlrid = "产科医生";
-                    modelCkcsevo.dwid = dwid;
-                    modelCkcsevo.zt = 0;
-                    modelCkcsevo.last_modified = DateTime.Now;
+                    modelCkxsedj.jlsj = modelCkxsedj.cssj;
+                    modelCkxsedj.jlr = "产科医生";
+                    modelCkxsedj.jlrid = "产科医生";
+                    modelCkxsedj.dwid = dwid;
+                    modelCkxsedj.zt = 0;
+                    modelCkxsedj.last_modified = DateTime.Now;
                     xh++;
-                    List.Add(bSjycfckxsedj.AddSql(modelCkcsevo));
-                    ListRz.Add(bRzsjycfckxsedj.WrieteRzSql(modelCkcsevo, Czy, "add", "产科出院登记"));
+                    List.Add(bSjycfckxsedj.AddSql(modelCkxsedj));
+                    ListRz.Add(bRzsjycfckxsedj.WrieteRzSql(modelCkxsedj, Czy, "add", "产科出院登记"));
 
                     // Each new newborn gets a matching infection-screening row with every flag
                     // false.
                     var jbqk = new sj_ycf_ck_xsedj_jbqk
                     {
-                        yhid = modelCkcsevo.yhid,
-                        etid = modelCkcsevo.etid,
+                        yhid = modelCkxsedj.yhid,
+                        etid = modelCkxsedj.etid,
                         hiv_yx_qz = false,
                         hiv_yx_xt = false,
                         hbv_yx_qz = false,
@@ -1038,28 +1038,28 @@ namespace AppInterFace
             {
                 // Apgar detail rows are deduplicated on child, scoring minute and hospital, so
                 // re-sending a score does not add it twice.
-                List<sj_ycf_ck_xsedj_aspf> modelCkcsevoaspf = bSjycfckxsedjaspf.GetModelFilter(yhid, " and etid='" + EscapeSqlLiteral(item["childrenId"].ToString()) + "' and pfsj='" + EscapeSqlLiteral(item["pfsj"].ToString()) + "' and dwid='" + EscapeSqlLiteral(dwid) + "'");
-                if (modelCkcsevoaspf.Count == 0)
+                List<sj_ycf_ck_xsedj_aspf> aspfList = bSjycfckxsedjaspf.GetModelFilter(yhid, " and etid='" + EscapeSqlLiteral(item["childrenId"].ToString()) + "' and pfsj='" + EscapeSqlLiteral(item["pfsj"].ToString()) + "' and dwid='" + EscapeSqlLiteral(dwid) + "'");
+                if (aspfList.Count == 0)
                 {
-                    sj_ycf_ck_xsedj_aspf modelCkcsevoaspftmp = new sj_ycf_ck_xsedj_aspf();
-                    modelCkcsevoaspftmp.yhid = yhid;
-                    modelCkcsevoaspftmp.pfid = JImportData.GetTableid(dwid);
-                    modelCkcsevoaspftmp.etid = item["childrenId"].ToString();
-                    modelCkcsevoaspftmp.pfsj = Convert.ToByte(item["pfsj"].ToString());
-                    modelCkcsevoaspftmp.xl = Convert.ToByte(item["heartRate"].ToString());
-                    modelCkcsevoaspftmp.hx = Convert.ToByte(item["breath"].ToString());
-                    modelCkcsevoaspftmp.fy = Convert.ToByte(item["reaction"].ToString());
-                    modelCkcsevoaspftmp.zl = Convert.ToByte(item["muscleTension"].ToString());
-                    modelCkcsevoaspftmp.pf = Convert.ToByte(item["skin"].ToString());
+                    sj_ycf_ck_xsedj_aspf modelAspf = new sj_ycf_ck_xsedj_aspf();
+                    modelAspf.yhid = yhid;
+                    modelAspf.pfid = JImportData.GetTableid(dwid);
+                    modelAspf.etid = item["childrenId"].ToString();
+                    modelAspf.pfsj = Convert.ToByte(item["pfsj"].ToString());
+                    modelAspf.xl = Convert.ToByte(item["heartRate"].ToString());
+                    modelAspf.hx = Convert.ToByte(item["breath"].ToString());
+                    modelAspf.fy = Convert.ToByte(item["reaction"].ToString());
+                    modelAspf.zl = Convert.ToByte(item["muscleTension"].ToString());
+                    modelAspf.pf = Convert.ToByte(item["skin"].ToString());
                     // The total is the sum of the five sign scores. Each must parse as a byte.
-                    modelCkcsevoaspftmp.zf = Convert.ToByte(modelCkcsevoaspftmp.xl + modelCkcsevoaspftmp.hx + modelCkcsevoaspftmp.fy + modelCkcsevoaspftmp.zl + modelCkcsevoaspftmp.pf);
-                    modelCkcsevoaspftmp.pfr = "产科医生";
-                    modelCkcsevoaspftmp.pfrid = "产科医生";
+                    modelAspf.zf = Convert.ToByte(modelAspf.xl + modelAspf.hx + modelAspf.fy + modelAspf.zl + modelAspf.pf);
+                    modelAspf.pfr = "产科医生";
+                    modelAspf.pfrid = "产科医生";
 
-                    modelCkcsevoaspftmp.zt = 0;
-                    modelCkcsevoaspftmp.dwid = Czy.dwid;
-                    modelCkcsevoaspftmp.last_modified = DateTime.Now;
-                    List.Add(bSjycfckxsedjaspf.AddSql(modelCkcsevoaspftmp));
+                    modelAspf.zt = 0;
+                    modelAspf.dwid = Czy.dwid;
+                    modelAspf.last_modified = DateTime.Now;
+                    List.Add(bSjycfckxsedjaspf.AddSql(modelAspf));
                 }
             }
 

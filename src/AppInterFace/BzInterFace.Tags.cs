@@ -115,9 +115,9 @@ namespace AppInterFace
                         }).ToList();
 
                         Dictionary<string, JObject> hitprops = new Dictionary<string, JObject>();
-                        foreach (var timdm in dr_groupbycode)
+                        foreach (var codeGroup in dr_groupbycode)
                         {
-                            string code = timdm.code;
+                            string code = codeGroup.code;
                             var bzprops = properties.Where(x => x["code"].ToString() == code && !Convert.ToBoolean(x["isgroup"])).ToList();
                             if (bzprops.Count > 0)
                             {

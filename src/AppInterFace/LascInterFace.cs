@@ -591,7 +591,6 @@ namespace AppInterFace
                             if (!string.IsNullOrEmpty(imgstring))
                             {
                                 var newmodel = new sj_photo_img();
-                                newmodel = new sj_photo_img();
                                 newmodel.yhid = Czy.yhid;
                                 newmodel.dyb = dyb;
                                 newmodel.dybid = dybid;

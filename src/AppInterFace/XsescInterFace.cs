@@ -15,9 +15,6 @@ namespace AppInterFace
 {
     public class XsescInterFace
     {
-        private string strCode = string.Empty;
-        private string strMsg = string.Empty;
-        private StringBuilder _json = new StringBuilder();
         public static string writeJbzlxx(loginCzy Czy,JObject sql, out string strMsg)
         {
             string strCode = StatusCode._400;
@@ -63,7 +60,7 @@ namespace AppInterFace
                         {
                             model.fszt = "1";
                             strMsg = "数据发送状态回写成功！";
-                            strCode = JGeneral.StatusCode._200;
+                            strCode = StatusCode._200;
                             arrSql.Add(bSjxsescsyxk.UpdateSql(model));
                         }
                     }
@@ -181,7 +178,7 @@ namespace AppInterFace
                     }
                 }
                 strMsg = "数据回写成功！";
-                strCode = JGeneral.StatusCode._200;
+                strCode = StatusCode._200;
             }
             catch (Exception ex)
             {

@@ -12,7 +12,7 @@ using Xunit;
 namespace AppInterFace.Tests
 {
     /// <summary>
-    /// DbHelper and dbll on MariaDB through the SQL Server stand-in (issue 3)
+    /// DbHelper and dbll on MariaDB through the SQL Server stand-in
     /// </summary>
     public class DbTests
     {

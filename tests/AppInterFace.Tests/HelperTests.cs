@@ -7,7 +7,7 @@ using Xunit;
 namespace AppInterFace.Tests
 {
     /// <summary>
-    /// The JGeneral rules the jobs rest on (issue 4)
+    /// The JGeneral rules the jobs rest on
     /// </summary>
     public class HelperTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace AppInterFace.Tests
 {
     /// <summary>
-    /// The business rules in dbll and the procedures, on MariaDB (issue 5)
+    /// The business rules in dbll and the procedures, on MariaDB
     /// </summary>
     public class RuleTests
     {
